@@ -1,4 +1,3 @@
-using pbXNet;
 /// <summary>
 /// Short codes naming server commands; each must stay unique, and changing one changes what is
 /// sent.

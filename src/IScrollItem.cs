@@ -1,5 +1,4 @@
 using UnityEngine;
-using pb;
 
 /// <summary>
 /// The index is settable; the height is read-only.

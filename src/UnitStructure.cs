@@ -1,5 +1,4 @@
 using UnityEngine;
-using FSMEngine;
 
 [RequireComponent(typeof(SurfaceChecker))]
 public abstract class UnitStructure : AbstractRTSObject
