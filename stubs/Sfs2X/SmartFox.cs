@@ -38,7 +38,7 @@ namespace Sfs2X
 			Dispatch(SFSEvent.CONNECTION, "success", true);
 		}
 
-		/// <summary>Closes the connection; CONNECTION_LOST follows with reason "manual".</summary>
+		/// <summary>Closes the connection; CONNECTION_LOST follows with the reason in "errorMessage".</summary>
 		public void Disconnect()
 		{
 			Close("manual");
@@ -50,7 +50,7 @@ namespace Sfs2X
 			mConnected = false;
 			GameServer.Server.Leave(this);
 			mUserName = null;
-			Dispatch(SFSEvent.CONNECTION_LOST, "reason", reason);
+			Dispatch(SFSEvent.CONNECTION_LOST, "errorMessage", reason);
 		}
 
 		public void Send(IRequest request)
