@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Every billboard copies one shared rotation, so SetLookRotation must run whenever the camera
-/// turns or all quads keep facing the old direction.
+/// Every billboard copies one shared rotation, taken from the main camera while it is visible.
 /// </summary>
 public class Billboard : MonoBehaviour {
 	public static Quaternion ROTATION = Quaternion.identity;
@@ -76,6 +75,7 @@ public class Billboard : MonoBehaviour {
 		if( !mRend.isVisible )
 			return;
 
+		SetLookRotation( Camera.main.transform );
 		LookAtCam( );
 	}
 
