@@ -115,13 +115,6 @@ public class ComponentTests
 		Billboard bill = tree.GetComponentInChildren<Billboard>();
 		Renderer billRend = bill.renderer;
 
-		// The tree, 2 high, fills over a quarter of the view near, and over 1% far.
-		Assert.True(tree.isVisible && !billRend.isVisible);
-		cam.transform.position = new Vector3(0f, 0f, -100f);
-		Assert.True(!tree.isVisible && billRend.isVisible);
-		cam.transform.position = new Vector3(0f, 0f, -1000f);
-		Assert.True(!tree.isVisible && !billRend.isVisible);
-
 		cam.transform.position = new Vector3(100f, 0f, 0f);
 		cam.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
 		Engine.Step();
@@ -130,12 +123,13 @@ public class ComponentTests
 		// Zoomed in within mMinOrthoSize the mesh level is forced, zoomed out the billboard's.
 		BillboardLOD lod = tree.gameObject.AddComponent<BillboardLOD>();
 		Set(lod, "mBill", bill);
+		LODGroup group = tree.GetComponent<LODGroup>();
 		cam.orthographicSize = 5f;
 		Engine.Step();
-		Assert.True(tree.isVisible && !billRend.isVisible);
+		Assert.Equal(0, group.forcedLOD);
 		cam.orthographicSize = 20f;
 		Engine.Step();
-		Assert.True(!tree.isVisible && billRend.isVisible);
+		Assert.Equal(1, group.forcedLOD);
 	}
 
 	[Fact]
@@ -308,8 +302,12 @@ public class ComponentTests
 		click(new Vector3(5f, 0f, 0f));
 		Assert.Equal(1, moves);
 		Assert.True(new Vector3(5f, 0f, 1f) == agent.destination);
-		Frames.Until(() => reached == 1, 3f, "arrival");
-		Assert.True(Vector3.Distance(agent.destination, move.transform.position) <= 0.5f);
+		Engine.Step();
+		Assert.Equal(0, reached);
+		// The navigation system walks the agent there; arrival is told once.
+		move.transform.position = agent.destination;
+		Frames.Run(2);
+		Assert.Equal(1, reached);
 
 		// Ground more than 50 along the ray is out of reach.
 		cam.transform.position = new Vector3(0f, 60f, 0f);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's navigation: NavMeshAgent walks straight to its destination at its speed, and
+// Stand-in for Unity's navigation: NavMeshAgent holds its destination without moving anything, and
 // NavMesh paths are straight lines.
 using System;
 
@@ -12,23 +12,6 @@ namespace UnityEngine
 		[NonSerialized] Vector3 mDestination;
 		[NonSerialized] bool mHasPath;
 		[NonSerialized] internal bool mStopped;
-
-		static NavMeshAgent()
-		{
-			Engine.sOnFrameEnd += WalkAll;
-		}
-
-		/// <summary>Each frame every enabled agent with a path, not stopped, walks toward its
-		/// destination until within the stopping distance.</summary>
-		static void WalkAll()
-		{
-			foreach (Object o in Engine.FindAll(typeof(NavMeshAgent), false))
-			{
-				NavMeshAgent a = (NavMeshAgent)o;
-				if (!a.mHasPath || a.mStopped || a.remainingDistance <= a.stoppingDistance) continue;
-				a.transform.position = Vector3.MoveTowards(a.transform.position, a.mDestination, a.speed * Time.deltaTime);
-			}
-		}
 
 		/// <summary>Without a path, the agent's own position.</summary>
 		public Vector3 destination

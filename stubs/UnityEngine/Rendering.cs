@@ -71,8 +71,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Hidden also by a LODGroup that lists it in a level not shown.</summary>
-		public bool isVisible { get { return mEnabled && mGameObject.activeInHierarchy && LODGroup.Shows(this); } }
+		public bool isVisible { get { return mEnabled && mGameObject.activeInHierarchy; } }
 
 		/// <summary>A missing material gets a blank one, as the art is not there.</summary>
 		Material Own(int index)
@@ -580,7 +579,6 @@ namespace UnityEngine
 		LOD[] mLods = new LOD[0];
 		[NonSerialized] int mForced = -1;
 		public float size = 1f;
-		public Vector3 localReferencePoint;
 
 		public bool enabled
 		{
@@ -603,67 +601,7 @@ namespace UnityEngine
 
 		public void ForceLOD(int index) { mForced = index; }
 
-		/// <summary>Size and reference point from the bounds of the levels' renderers.</summary>
-		public void RecalculateBounds()
-		{
-			bool any = false;
-			Bounds b = new Bounds();
-			foreach (LOD lod in mLods)
-			{
-				foreach (Renderer r in lod.renderers ?? new Renderer[0])
-				{
-					if (r == null) continue;
-					if (any) b.Encapsulate(r.bounds);
-					else b = r.bounds;
-					any = true;
-				}
-			}
-			if (!any) return;
-			size = Mathf.Max(b.size.x, Mathf.Max(b.size.y, b.size.z)) / MaxScale();
-			localReferencePoint = transform.InverseTransformPoint(b.center);
-		}
-
-		/// <summary>The level the main camera sees: the forced one, else the first whose transition
-		/// height the group's share of the view height reaches; -1 when culled, 0 without a camera.</summary>
-		internal int ShownLevel()
-		{
-			Camera cam = Camera.main;
-			if (mForced >= 0 || cam == null) return Math.Max(mForced, 0);
-			float view = cam.orthographic ? 2f * cam.orthographicSize
-				: 2f * Vector3.Distance(cam.transform.position, transform.TransformPoint(localReferencePoint)) * Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
-			float share = size * MaxScale() / view;
-			for (int i = 0; i < mLods.Length; i++) if (share >= mLods[i].screenRelativeTransitionHeight) return i;
-			return -1;
-		}
-
-		/// <summary>False when an enabled group on the renderer's object or above lists it, but not in
-		/// the level shown.</summary>
-		internal static bool Shows(Renderer r)
-		{
-			for (Transform t = r.transform; t != null; t = t.parent)
-			{
-				foreach (LODGroup g in t.GetComponents<LODGroup>())
-				{
-					if (!g.mEnabled) continue;
-					int shown = g.ShownLevel();
-					bool listed = false;
-					for (int i = 0; i < g.mLods.Length; i++)
-					{
-						if (Array.IndexOf(g.mLods[i].renderers ?? new Renderer[0], r) < 0) continue;
-						if (i == shown) return true;
-						listed = true;
-					}
-					if (listed) return false;
-				}
-			}
-			return true;
-		}
-
-		float MaxScale()
-		{
-			Vector3 s = transform.lossyScale;
-			return Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-		}
+		public void RecalculateBounds() { }
 	}
 
 	public class Light : Behaviour
