@@ -61,7 +61,7 @@ public class UnitApache : UnitAirHover
 		var result = base.ProcessMsg (msg, param);
 		switch(msg)
 		{
-			case RTS_ENTITY_MSG.PROJECTILE_POOL_CREATED:
+			case RTS_ENTITY_MSG.SHOOTER_INIT_PRI:
 				mShooter.poolProjectile = (PoolProjectileBase)param;
 				break;
 		}

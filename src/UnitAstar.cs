@@ -207,7 +207,7 @@ public abstract class UnitAstar : UnitBase
 		}
 		
 		mSteerPathTargetSeek = new SteerPath(pts);
-		mAgentSteer.PathSet(mSteerPathTargetSeek, false);
+		mAgentSteer.PathSet(mSteerPathTargetSeek, false, false);
 	}
 	#endregion
 }

@@ -53,7 +53,7 @@ public class UnitF15 : UnitNPCJet
 		// Base handling is not called, so only the bomb pool is taken.
 		switch(msg)
 		{
-			case RTS_ENTITY_MSG.PROJECTILE_POOL_CREATED:
+			case RTS_ENTITY_MSG.SHOOTER_INIT_PRI:
 				mShooterBomb.poolProjectile = (PoolProjectileBase)param;
 				break;
 		}

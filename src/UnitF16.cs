@@ -38,7 +38,7 @@ public class UnitF16 : UnitNPCJet
     {
         switch(msg)
         {
-            case RTS_ENTITY_MSG.PROJECTILE_POOL_CREATED:
+            case RTS_ENTITY_MSG.SHOOTER_INIT_PRI:
                 mShooterMissle.poolProjectile = (PoolProjectileBase)param;
                 break;
         }

@@ -142,7 +142,7 @@ public class UnitInfantrySquad : UnitSteerLand
 
         switch(msg)
         {
-            case RTS_ENTITY_MSG.POOL_SET:
+            case RTS_ENTITY_MSG.SHOOTER_INIT_PRI:
             mShooter.poolProjectile = (PoolProjectileBase)param;
             break;
         }

@@ -76,7 +76,7 @@ public abstract class UnitSoldier : UnitSteerLand
 
         switch (msg)
         {
-            case RTS_ENTITY_MSG.POOL_SET:
+            case RTS_ENTITY_MSG.SHOOTER_INIT_PRI:
             mShooter.poolProjectile = (PoolProjectileBase)param;
             break;
         }

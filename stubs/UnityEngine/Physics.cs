@@ -1,5 +1,6 @@
 // Stand-in for Unity's physics: colliders with their bounds and ray tests, Rigidbody, the Physics
-// queries (Raycast, SphereCast, OverlapSphere) and the trigger events. Nothing moves by itself.
+// queries (Raycast, SphereCast, OverlapSphere) and the trigger events. A body that is not kinematic
+// moves by its velocity each physics step; there is no gravity or contact response.
 using System;
 using System.Collections.Generic;
 
@@ -297,6 +298,11 @@ namespace UnityEngine
 		internal static void Simulate()
 		{
 			sStep++;
+			foreach (GameObject go in Engine.AllGameObjects())
+			{
+				Rigidbody rb = go.activeInHierarchy ? go.GetComponent<Rigidbody>() : null;
+				if (rb != null && !rb.isKinematic) go.transform.position += rb.velocity * Time.fixedDeltaTime;
+			}
 			List<Collider> all = Colliders(AllLayers);
 			Bounds[] bounds = new Bounds[all.Count];
 			Rigidbody[] bodies = new Rigidbody[all.Count];

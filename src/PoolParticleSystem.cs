@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Pool of one hit or explosion particle effect.
+/// </summary>
+public class PoolParticleSystem : ObjectPooler<ParticleSystem>
+{
+}
