@@ -5,12 +5,15 @@ using Pathfinding;
 
 /// <summary>
 /// Asks the A* graphs for paths and hands their points to a callback once found (a later frame).
-/// The smoothing level is the number of passes that drop a point whose neighbours see each other
-/// over walkable nodes.
+/// The smoothing level is the number of passes that pull the path straight: each keeps, from a
+/// point, only the farthest later point it sees over walkable nodes.
 /// </summary>
 public class PathRequest : MonoBehaviour
 {
-	private const int LINE_CHK_STEPS = 20;
+	/// <summary>
+	/// World units between the samples of a line check while smoothing.
+	/// </summary>
+	private const float LINE_CHK_SPACING = 5f;
 
 	/// <summary>
 	/// The path from start to the walkable point nearest end on the start's graph.
@@ -80,6 +83,7 @@ public class PathRequest : MonoBehaviour
 		NNConstraint nnc = NNConstraint.None;
 		nnc.graphMask = astarMask;
 
+		steps = Mathf.Max(1, steps);
 		for(int i = 0; i <= steps; i++)
 		{
 			hitPoint = Vector3.Lerp(a, b, i / (float)steps);
@@ -106,14 +110,20 @@ public class PathRequest : MonoBehaviour
 		int mask = 1 << (int)AstarPath.active.GetNearest(pts[0], NNConstraint.Default).node.GraphIndex;
 		for(int pass = 0; pass < smoothLevel; pass++)
 		{
-			for(int i = 1; i < pts.Count - 1; i++)
+			List<Vector3> pulled = new List<Vector3> { pts[0] };
+			int anchor = 0;
+			while(anchor < pts.Count - 1)
 			{
+				int next = pts.Count - 1;
 				Vector3 hit;
-				if(!IsPathABUnWalkable(pts[i - 1], pts[i + 1], LINE_CHK_STEPS, out hit, mask))
+				while(next > anchor + 1 && IsPathABUnWalkable(pts[anchor], pts[next], Mathf.CeilToInt(Vector3.Distance(pts[anchor], pts[next]) / LINE_CHK_SPACING), out hit, mask))
 				{
-					pts.RemoveAt(i);
+					next--;
 				}
+				pulled.Add(pts[next]);
+				anchor = next;
 			}
+			pts = pulled;
 		}
 
 		Vector3[] res = pts.ToArray();

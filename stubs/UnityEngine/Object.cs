@@ -107,9 +107,13 @@ namespace UnityEngine
 			return (T)FindObjectOfType(typeof(T));
 		}
 
+		/// <summary>The array is of the type asked for, as in Unity, so callers may cast it.</summary>
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			return Engine.FindAll(type, false).ToArray();
+			List<Object> all = Engine.FindAll(type, false);
+			Object[] res = (Object[])Array.CreateInstance(type, all.Count);
+			all.CopyTo(res);
+			return res;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object

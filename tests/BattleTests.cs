@@ -1,0 +1,49 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+	readonly RtsUnitFacade mFacade;
+
+	public BattleTests()
+	{
+		Engine.Reset();
+		mFacade = BattleScene.Build();
+	}
+
+	[Fact]
+	public void UnitFiresPooledShotsUntilTheStructureIsDestroyed()
+	{
+		UnitStructure hq = mFacade.StructureCreate(STRUCTURES.HQ, 1, new Vector3(300f, 0f, 200f), Vector3.zero);
+		bool hqDestroyed = false;
+		mFacade.mOnHQDestroyed += () => hqDestroyed = true;
+		UnitBase unit = mFacade.UnitCreate(UNITS.INFANTRY, 2, FACTION.OFFENSE, new Vector3(300f, 0f, 130f));
+
+		Frames.Until(() => hq.hitPoints < 2000f, 5f, "first hit");
+		// Level 2 infantry deals 10 a shot, WEAK (0.9) against structures by its ratings.
+		Assert.Equal(2000f - 9f, hq.hitPoints);
+		Frames.Until(() => hq == null, 200f, "structure destroyed");
+		Assert.True(hqDestroyed);
+		Assert.Empty(mFacade.structuresAll);
+		// Every shot came from the pool of four, which never had to grow.
+		Assert.Equal(4, Object.FindObjectOfType<ProjectileCollection>().ProjectileGet(PROJECTILES.BULLET).transform.childCount);
+	}
+
+	[Fact]
+	public void UnitOrderedToAPointGoesAroundTheWall()
+	{
+		UnitBase unit = mFacade.UnitCreate(UNITS.INFANTRY, 1, FACTION.OFFENSE, new Vector3(-300f, 0f, 0f));
+		Vector3 dest = new Vector3(300f, 0f, 0f);
+		Frames.Run(1);
+		unit.MoveTo(dest);
+
+		// The wall stands at x -40..40, z -300..300; a straight walk would cross it at z 0.
+		float zAtWall = float.PositiveInfinity;
+		Frames.Until(() => {
+			if (Mathf.Abs(unit.position.x) < 40f) zAtWall = Mathf.Min(zAtWall, Mathf.Abs(unit.position.z));
+			return Util.WithinRadius(unit.position, dest, 20f);
+		}, 90f, "destination");
+		Assert.True(zAtWall > 250f, "passed the wall at z " + zAtWall);
+	}
+}
