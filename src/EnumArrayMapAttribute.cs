@@ -23,7 +23,7 @@ public class EnumArrayMapAttribute : PropertyAttribute
 		
 		System.Collections.Generic.List<string> enumNamesTmp = new System.Collections.Generic.List<string>(mEnumNames);
 		// Counting down keeps RemoveAt from shifting names not yet visited.
-		for (int i= enumNamesTmp.Count-1; i > 0; i--)
+		for (int i= enumNamesTmp.Count-1; i >= 0; i--)
 		{
             // Ignore PLACE_HOLDER enums,
 		    // Filter only for negative vals as they have extended meaning in DELAY_CODE

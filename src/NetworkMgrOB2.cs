@@ -136,7 +136,6 @@ public abstract class NetworkMgrOB2 : MonoBehaviour
 	public abstract void Connect(string signInId);
 	public abstract void Disconnect();
 	public abstract void Login();
-	public abstract string PlayerInfoGet(int accountId);
 
 	public abstract void GameInfoInit(GameInfoGetHandler OnLoadCb);
 
@@ -178,10 +177,8 @@ public abstract class NetworkMgrOB2 : MonoBehaviour
 		if (!myAccountExists)
 		{
 			yield return StartCoroutine(AccountCreateProcess());
-		} else
-		{
-			yield return StartCoroutine( GameInfoRetrieve());
 		}
+		yield return StartCoroutine( GameInfoRetrieve());
 
 		GameInfoStatusSet("Retrieving Done");
 		if (mOnGameInfoLoaded != null) mOnGameInfoLoaded(); 

@@ -110,14 +110,14 @@ public class EngineTests
 		go.SetActive(true);
 		Assert.Equal(new[] { "Awake", "OnEnable" }, LifecycleProbe.sCalls);
 
-		Engine.Step();
-		Engine.Step();
+		Engine.Step(Time.fixedDeltaTime);
+		Engine.Step(Time.fixedDeltaTime);
 		Assert.Equal(new[] { "Awake", "OnEnable", "Start", "FixedUpdate", "Update", "LateUpdate", "FixedUpdate", "Update", "LateUpdate" }, LifecycleProbe.sCalls);
 
 		LifecycleProbe.sCalls.Clear();
 		Object.Destroy(go);
 		Assert.False(probe == null);
-		Engine.Step();
+		Engine.Step(Time.fixedDeltaTime);
 		Assert.Equal(new[] { "FixedUpdate", "Update", "LateUpdate", "OnDisable", "OnDestroy" }, LifecycleProbe.sCalls);
 		Assert.True(probe == null);
 		Assert.True(go == null);

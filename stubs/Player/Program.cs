@@ -27,6 +27,8 @@ static class Program
 		reader.IsBackground = true;
 		reader.Start();
 
+		// The game's scripts, as Unity's player loads its script assembly.
+		System.Reflection.Assembly.Load("Game");
 		Engine.LoadScene("SceneSplashScreen");
 		Stopwatch clock = Stopwatch.StartNew();
 		long frames = 0;

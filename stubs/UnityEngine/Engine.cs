@@ -31,6 +31,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Type> sTypes = new Dictionary<string, Type>();
 		static string sLevelToLoad;
 		static bool sInEndOfFrame;
+		static float sFixedTime;
 		internal static int sBuildingAsset;
 
 		/// <summary>Raised after each frame, for the host (physics contacts, input reset).</summary>
@@ -56,8 +57,14 @@ namespace UnityEngine
 					Call(mb, "Start");
 				}
 			}
-			ForEachLive("FixedUpdate");
-			Physics.Simulate();
+			float fixedStep = Time.fixedDeltaTime;
+			for (sFixedTime += Time.deltaTime; sFixedTime >= fixedStep; sFixedTime -= fixedStep)
+			{
+				Time.InFixedStep(true);
+				ForEachLive("FixedUpdate");
+				Physics.Simulate();
+				Time.InFixedStep(false);
+			}
 			ForEachLive("Update");
 			RunInvokes();
 			RunCoroutines(false);
@@ -172,7 +179,9 @@ namespace UnityEngine
 				GameObject root = new GameObject(name);
 				root.mActiveSelf = false;
 				AddComponent(root, rootType, false);
-				foreach (Component comp in root.mComponents.ToArray()) Serialization.FillPlaceholders(comp, 0);
+				string desc = System.IO.Path.Combine(Resources.root, "Scenes", name + ".scene.json");
+				if (System.IO.File.Exists(desc)) Serialization.ApplyComponents(root, Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(desc)), 0);
+				else foreach (Component comp in root.mComponents.ToArray()) Serialization.FillPlaceholders(comp, 0);
 				root.SetActive(true);
 			}
 			foreach (MonoBehaviour mb in sBehaviours.ToArray())

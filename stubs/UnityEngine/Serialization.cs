@@ -152,10 +152,19 @@ namespace UnityEngine
 			return go;
 		}
 
-		static void ApplyComponents(GameObject go, JObject desc, int depth)
+		/// <summary>Keys are component classes with their field values, "/Name" a child object
+		/// described the same way, "#active", "#tag" and "#layer" the object's own settings.</summary>
+		internal static void ApplyComponents(GameObject go, JObject desc, int depth)
 		{
 			foreach (JProperty prop in desc.Properties())
 			{
+				if (ApplySetting(go, prop)) continue;
+				if (prop.Name.StartsWith("/"))
+				{
+					Transform child = Child(go, prop.Name.Substring(1));
+					ApplyComponents(child.gameObject, (JObject)prop.Value, depth + 1);
+					continue;
+				}
 				Type type = Engine.FindType(prop.Name);
 				if (type == null)
 				{
@@ -168,12 +177,24 @@ namespace UnityEngine
 			foreach (Component c in go.mComponents.ToArray()) FillPlaceholders(c, depth);
 		}
 
+		static bool ApplySetting(GameObject go, JProperty prop)
+		{
+			switch (prop.Name)
+			{
+				case "#active": go.mActiveSelf = (bool)prop.Value; return true;
+				case "#tag": go.tag = (string)prop.Value; return true;
+				case "#layer": go.layer = (int)prop.Value; return true;
+			}
+			return false;
+		}
+
 		static void ApplyValues(object target, JObject values, GameObject owner, int depth)
 		{
 			if (values == null) return;
 			List<FieldInfo> fields = SerializedFields(target.GetType());
 			foreach (JProperty prop in values.Properties())
 			{
+				if (ApplySetting(owner, prop)) continue;
 				FieldInfo f = fields.Find(x => x.Name == prop.Name);
 				if (f == null)
 				{

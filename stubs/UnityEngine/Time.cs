@@ -6,7 +6,11 @@ namespace UnityEngine
 		static float sTimeScale = 1f;
 
 		public static float time { get; private set; }
-		public static float deltaTime { get; private set; }
+		static float sDeltaTime;
+		static bool sInFixedStep;
+
+		/// <summary>Inside FixedUpdate, the fixed step, as in Unity.</summary>
+		public static float deltaTime { get { return sInFixedStep ? fixedDeltaTime : sDeltaTime; } }
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float realtimeSinceStartup { get; private set; }
@@ -21,11 +25,13 @@ namespace UnityEngine
 		internal static void Advance(float unscaledDelta)
 		{
 			realtimeSinceStartup += unscaledDelta;
-			deltaTime = unscaledDelta * sTimeScale;
-			time += deltaTime;
+			sDeltaTime = unscaledDelta * sTimeScale;
+			time += sDeltaTime;
 		}
 
 		internal static void EndFrame() { frameCount++; }
+
+		internal static void InFixedStep(bool inStep) { sInFixedStep = inStep; }
 
 		/// <summary>The clocks go on, as they would in one process; only the settings go back.</summary>
 		internal static void Reset()
