@@ -125,10 +125,10 @@ public class ComponentTests
 		Set(lod, "mBill", bill);
 		LODGroup group = tree.GetComponent<LODGroup>();
 		cam.orthographicSize = 5f;
-		Engine.Step();
+		Frames.Run(2);
 		Assert.Equal(0, group.forcedLOD);
 		cam.orthographicSize = 20f;
-		Engine.Step();
+		Frames.Run(2);
 		Assert.Equal(1, group.forcedLOD);
 	}
 

@@ -9,11 +9,11 @@ namespace GameServer
 		public string signInId;
 		public int accId;
 		public string name;
-		/// <summary>Layout JSON; null until the game saves one.</summary>
+		/// <summary>Layout, deploy infos and upgrade progress JSON; null until the game saves them.</summary>
 		public string layout;
-		public string deployOff = string.Empty;
-		public string deployDef = string.Empty;
-		public string upgInfo = string.Empty;
+		public string deployOff;
+		public string deployDef;
+		public string upgInfo;
 		public int vp;
 		public int rep;
 		public int exp;

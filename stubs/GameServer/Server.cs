@@ -175,7 +175,7 @@ namespace GameServer
 				case "OIO": res.PutBool("online", other != null && other.online); break;
 				case "OLIG":
 					if (other != null && other.layout != null) res.PutUtfString("layout", other.layout);
-					res.PutUtfString("upgInfo", other == null ? string.Empty : other.upgInfo);
+					res.PutUtfString("upgInfo", other == null ? null : other.upgInfo);
 					break;
 				case "OVRPU":
 					if (other == null) break;

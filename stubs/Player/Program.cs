@@ -1,5 +1,6 @@
 // The start: Unity's player for the game. It loads scene "SceneSplashScreen" and runs frames in real
-// time until told to quit, applying the commands it reads from standard input between frames:
+// time until told to quit, applying the commands it reads from standard input between frames, one
+// a frame:
 //   tap PATH         press and release the tk2dUIItem at that object path (names joined by '/')
 //   type PATH TEXT   set the text of the tk2dUITextInput at that path
 //   wait SECONDS     run that many seconds of frames before the next command
@@ -36,7 +37,7 @@ static class Program
 		while (!Engine.quitRequested)
 		{
 			string line;
-			while (waitFrames == 0 && commands.TryTake(out line))
+			if (waitFrames == 0 && commands.TryTake(out line))
 			{
 				waitFrames = Apply(line.Trim());
 				if (Engine.quitRequested) return 0;

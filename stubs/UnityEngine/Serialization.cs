@@ -153,7 +153,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Keys are component classes with their field values, "/Name" a child object
-		/// described the same way, "#active", "#tag" and "#layer" the object's own settings.</summary>
+		/// described the same way, "#active", "#tag" and "#layer" the object's own settings. The
+		/// object of a component field takes the same keys beside the component's fields.</summary>
 		internal static void ApplyComponents(GameObject go, JObject desc, int depth)
 		{
 			foreach (JProperty prop in desc.Properties())
@@ -196,6 +197,12 @@ namespace UnityEngine
 			{
 				if (ApplySetting(owner, prop)) continue;
 				FieldInfo f = fields.Find(x => x.Name == prop.Name);
+				if (f == null && (prop.Name.StartsWith("/") || Engine.FindType(prop.Name) != null))
+				{
+					// Another component of the same object, or a child of it.
+					ApplyComponents(owner, new JObject(new JProperty(prop.Name, prop.Value)), depth);
+					continue;
+				}
 				if (f == null)
 				{
 					Debug.LogError("Prefab " + owner.name + ": " + target.GetType().Name + " has no field " + prop.Name);
