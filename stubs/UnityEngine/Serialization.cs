@@ -33,7 +33,7 @@ namespace UnityEngine
 				bool stub = t.Assembly == sStubAssembly;
 				foreach (FieldInfo f in t.GetFields(FIELDS))
 				{
-					if (f.IsStatic || f.IsLiteral || f.IsNotSerialized) continue;
+					if (f.IsStatic || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					if (stub || ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly && IsSerializableType(f.FieldType))) res.Add(f);
 				}
