@@ -59,8 +59,8 @@ public class SurfaceChecker : MonoBehaviour
 		// Extents are divided by local scale so the sample grid is expressed in local space,
 		// matching TransformPoint in RayHorizontal.
 		Vector3InvScale(ref extents, mTrans.localScale);
-		mStepX = mBounds.size.x / mSegmentsHorizontal;
-		mStepZ = mBounds.size.z / mSegmentsVectical;
+		mStepX = extents.x * 2f / mSegmentsHorizontal;
+		mStepZ = extents.z * 2f / mSegmentsVectical;
 		
 		// Rounds the half-size up to whole steps so the outermost rays land on or beyond the box
 		// edge.

@@ -63,6 +63,13 @@ public class ComponentTests
 		return go.AddComponent<MeshRenderer>();
 	}
 
+	static AnimMeshAsset Clip(int frames, float frameTime)
+	{
+		Mesh[] meshes = new Mesh[frames];
+		for (int i = 0; i < frames; i++) meshes[i] = new Mesh();
+		return new AnimMeshAsset(meshes, new TransformHolder[0], frameTime);
+	}
+
 	[Fact]
 	public void CameraPansAndStaysWithinItsClamp()
 	{
@@ -125,11 +132,30 @@ public class ComponentTests
 		Set(lod, "mBill", bill);
 		LODGroup group = tree.GetComponent<LODGroup>();
 		cam.orthographicSize = 5f;
-		Engine.Step();
+		Frames.Run(2);
 		Assert.Equal(0, group.forcedLOD);
 		cam.orthographicSize = 20f;
-		Engine.Step();
+		Frames.Run(2);
 		Assert.Equal(1, group.forcedLOD);
+
+		// A soldier's mesh animation: each level on its own clock, looping to loopStartFrame; a new
+		// state starts its clip over, and one that does not loop stays on its last frame.
+		GameObject soldier = Inactive("soldier", Vector3.zero);
+		AnimMeshLODBase anim = soldier.AddComponent<AnimMeshLODBase>();
+		MeshFilter high = MeshObject("high", Vector3.one).GetComponent<MeshFilter>();
+		MeshFilter low = MeshObject("low", Vector3.one).GetComponent<MeshFilter>();
+		Set(anim, "mFilter", high);
+		Set(anim, "mFilterLow", low);
+		anim.mMeshAssets = new[] { Clip(3, 0.25f), Clip(2, 0.25f) };
+		anim.mMeshAssetsLow = new[] { Clip(2, 0.5f), Clip(2, 0.5f) };
+		soldier.SetActive(true);
+		for (int i = 0; i < 8; i++) Engine.Step(0.125f);
+		Assert.Same(anim.mMeshAssets[0].meshes[0], high.sharedMesh);
+		Assert.Same(anim.mMeshAssetsLow[0].meshes[1], low.sharedMesh);
+		anim.loopStartFrame = -1;
+		anim.StateSet(1, 2f);
+		for (int i = 0; i < 3; i++) Engine.Step(0.125f);
+		Assert.Same(anim.mMeshAssets[1].meshes[1], high.sharedMesh);
 	}
 
 	[Fact]
@@ -159,6 +185,33 @@ public class ComponentTests
 		Frames.RunSeconds(2f);
 		Assert.True(Vector3.Angle(slope.transform.up, tank.transform.up) < 1f);
 		Assert.Equal(0.5f / Mathf.Cos(20f * Mathf.Deg2Rad), tank.transform.position.y, 2);
+
+		// A structure's checker samples its footprint, scaled or not: a bump under its edge makes it
+		// unplaceable, one just outside does not; nor may a body overlap it. Changes are told once.
+		Box(new Vector3(-100f, -0.5f, 0f), new Vector3(40f, 1f, 40f)).gameObject.layer = 8;
+		BoxCollider bump = Box(new Vector3(-95.5f, 0f, 0f), new Vector3(1f, 0.5f, 1f));
+		bump.gameObject.layer = 8;
+		GameObject structure = Inactive("structure", new Vector3(-100f, 0f, 0f));
+		structure.transform.localScale = Vector3.one * 2f;
+		structure.AddComponent<BoxCollider>().size = new Vector3(5f, 2f, 5f);
+		SurfaceChecker checker = structure.AddComponent<SurfaceChecker>();
+		Set(checker, "mLayerSurface", (LayerMask)(1 << 8));
+		List<bool> told = new List<bool>();
+		checker.mOnPlaceable += told.Add;
+		structure.SetActive(true);
+		Engine.Step();
+		Assert.False(checker.placeable);
+		bump.transform.position = new Vector3(-93.5f, 0f, 0f);
+		Engine.Step();
+		Assert.True(checker.placeable);
+		GameObject body = new GameObject("body");
+		body.AddComponent<Rigidbody>();
+		body.AddComponent<BoxCollider>().isTrigger = true;
+		body.transform.position = new Vector3(-97f, 1f, 0f);
+		Frames.Until(() => !checker.placeable, 0.2f, "overlap");
+		UnityEngine.Object.Destroy(body);
+		Frames.Until(() => checker.placeable, 0.2f, "overlap gone");
+		Assert.Equal(new[] { true, false, true }, told);
 	}
 
 	[Fact]
@@ -249,6 +302,27 @@ public class ComponentTests
 		Assert.Equal(2f, flashGo.transform.localScale.x);
 		Frames.RunSeconds(1f);
 		Assert.Equal(0f, flashGo.transform.localScale.x);
+
+		// The battle countdown pops 3 to 0 by its curve, ignores higher numbers, and goes after 0 only.
+		GameObject countGo = Inactive("countdown", Vector3.zero);
+		CurveCollection curves = countGo.AddComponent<CurveCollection>();
+		Set(curves, "mCurves", new[] { AnimationCurve.Linear(0f, 0f, 1f, 2f) });
+		tk2dSprite sprite = countGo.AddComponent<tk2dSprite>();
+		CountdownSprite countdown = countGo.AddComponent<CountdownSprite>();
+		Set(countdown, "mCurves", curves);
+		countGo.SetActive(true);
+		countdown.TimeSet(5);
+		Engine.Step();
+		Assert.Equal(Vector3.zero, sprite.scale);
+		countdown.TimeSet(3);
+		Frames.RunSeconds(0.5f);
+		Assert.Equal("num3", sprite.spriteName);
+		Assert.Equal(1f, sprite.scale.x, 1);
+		Frames.RunSeconds(1f);
+		Assert.True(countGo.activeSelf);
+		countdown.TimeSet(0);
+		Frames.RunSeconds(1.1f);
+		Assert.False(countGo.activeSelf);
 	}
 
 	[Fact]
@@ -322,7 +396,7 @@ public class ComponentTests
 	}
 
 	[Fact]
-	public void DeltaSamplesAverageTheFilledSlotsOfTheirRing()
+	public void DeltaSamplesAverageTheirRingAndMovesAndTheMouseAreTold()
 	{
 		DeltaSample d = new DeltaSample(3);
 		d.Add(new Vector2(2f, 0f));
@@ -341,5 +415,36 @@ public class ComponentTests
 		Assert.Equal(10f, avg.delta);
 		t.Clear();
 		Assert.Null(t.Average());
+
+		// A move is told past 10 units from where the watch began or last told.
+		GameObject mover = new GameObject("mover");
+		NotifyMove notify = mover.AddComponent<NotifyMove>();
+		Engine.Step();
+		mover.transform.position = new Vector3(20f, 0f, 0f);
+		int moves = 0;
+		notify.OnMoved += m => moves++;
+		Engine.Step();
+		mover.transform.position = new Vector3(31f, 0f, 0f);
+		Engine.Step();
+		mover.transform.position = new Vector3(40f, 0f, 0f);
+		Engine.Step();
+		Assert.Equal(1, moves);
+
+		// The desktop context: a click selects, the wheel zooms only while the button is up, and the
+		// rotate axis wins over it.
+		InputContextPC pc = new InputContextPC();
+		Func<bool, RTSInputContext> mouse = down =>
+		{
+			Input.SetMouse(new Vector3(100f, 100f, 0f), down);
+			pc.Evaluate();
+			return pc.curContext;
+		};
+		Input.SetAxis("Mouse ScrollWheel", 0.4f);
+		Assert.Equal(RTSInputContext.HOLD_BEGIN, mouse(true));
+		Assert.Equal(RTSInputContext.SELECT, mouse(false));
+		Assert.Equal(RTSInputContext.CAM_ZOOM, mouse(false));
+		Assert.Equal(0.1f, pc.deltaRange, 4);
+		Input.SetAxis("Rotate", 1f);
+		Assert.Equal(RTSInputContext.ROTATE, mouse(false));
 	}
 }
