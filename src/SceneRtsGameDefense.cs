@@ -641,7 +641,7 @@ public class SceneRtsGameDefense : SceneRtsGameBase {
     void OnUnitUpgrade(UNITS unit) {
         GlobalDataGame gData = GlobalDataGame.Instance;
         bool hasNxtLvl;
-        CfgAttributes cfgAttrNxt = gData.MyUnitAttrNxt(unit, out hasNxtLvl);
+        UnitAttr cfgAttrNxt = gData.MyUnitAttrNxt(unit, out hasNxtLvl);
 
         // The upgrade cost is taken as a negative VP change.
         int vpChg = cfgAttrNxt.mUpgradeCost;
@@ -662,7 +662,7 @@ public class SceneRtsGameDefense : SceneRtsGameBase {
     void OnStructUpgrade(STRUCTURES curStruct) {
         GlobalDataGame gData = GlobalDataGame.Instance;
         bool hasNxtLvl;
-        CfgAttributes cfgAttrNxt = gData.MyStructureAttrNxt(curStruct, out hasNxtLvl);
+        UnitAttr cfgAttrNxt = gData.MyStructureAttrNxt(curStruct, out hasNxtLvl);
 
         int vpChg = cfgAttrNxt.mUpgradeCost;
         gData.MyVictoryPtsUpdate(-vpChg);
