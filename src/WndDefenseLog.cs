@@ -9,6 +9,8 @@ public class WndDefenseLog : WndModalTransitionBase<WndDefenseLog.BTN>
 	[SerializeField] private tk2dTextMesh mLblEmpty;
 
 	[SerializeField] private WndDefenseLogDetail mWndDetail;
+
+	private System.Collections.Generic.List<DefenseLog> mLogs = new System.Collections.Generic.List<DefenseLog>();
 	#endregion
 	#region DATA	
 	public enum BTN
@@ -26,11 +28,11 @@ public class WndDefenseLog : WndModalTransitionBase<WndDefenseLog.BTN>
 		{
 			foreach(DefenseLog log in gdg.defenseLogs)
 			{
-				// Null slots are skipped here, but the scroll entries stay indexed by their
-				// position in defenseLogs, which OnEntryClicked relies on.
+				// Null slots are skipped; mLogs holds the shown logs in row order.
 				if(log == null)
 					continue;
 
+				mLogs.Add(log);
 				EntryAdd(DateTimeElapsed.DateElapsed(log.dateUtc), log.isWin, log.vp, log.rp, log.xp);				
 			}		
 		}
@@ -44,12 +46,9 @@ public class WndDefenseLog : WndModalTransitionBase<WndDefenseLog.BTN>
 		// there is nothing to update.
 		if(gdg.defenseLogs != null && mScrollArea.entryCount != 0)
 		{		
-			for (int i = 0; i < gdg.defenseLogs.Length; i++) 
+			for (int i = 0; i < mLogs.Count; i++) 
 			{
-				if(gdg.defenseLogs[i] == null)
-					continue;
-				
-				string timeElapsed = DateTimeElapsed.DateElapsed(gdg.defenseLogs[i].dateUtc);
+				string timeElapsed = DateTimeElapsed.DateElapsed(mLogs[i].dateUtc);
 				mScrollArea.EntryGet(i).timeElapsed = timeElapsed;
 			}
 		}		
@@ -76,6 +75,7 @@ public class WndDefenseLog : WndModalTransitionBase<WndDefenseLog.BTN>
 	public void ClearAll()
 	{
 		mScrollArea.ClearAll();
+		mLogs.Clear();
 		mLblEmpty.gameObject.SetActive(true);		
 	}
 
@@ -87,12 +87,25 @@ public class WndDefenseLog : WndModalTransitionBase<WndDefenseLog.BTN>
 	{
 		return mBtns;
 	}
+
+	/// <summary>
+	/// CLEAR empties the list here, in this session's data and on the server.
+	/// </summary>
+	protected override void OnBtnClicked(BTN btnId)
+	{
+		if(btnId != BTN.CLEAR)
+			return;
+
+		ClearAll();
+		GlobalDataGame.Instance.defenseLogs = null;
+		NetworkMgrOB2.Instance.DefenseLogClear();
+	}
 	#endregion
 
 	#region INTERNAL_LOGIC
 	private void OnEntryClicked(int idx)
 	{		
-		DefenseLog log = GlobalDataGame.Instance.defenseLogs[idx];
+		DefenseLog log = mLogs[idx];
 		// The detail window is briefly activated so its OnAwake finds the avatar pool before the
 		// data is set, then deactivated so WndOpen can run its own transition.
 		mWndDetail.gameObject.SetActive(true);

@@ -56,9 +56,8 @@ public class WndHQInfo : WndModalTransitionBase<WndHQInfo.BTN>
 		LblGet(LBL.LVL).text = "Level " + lvl;
 		LblGet(LBL.HP).text = "Health: " + nfo.mHP;		
 
-		// The OFF capacity is shown under the defence label and DEF under the attack label.
-		LblGet(LBL.CAPACITY_OFF).text = "Defence Force capacity: " + hqAttr.mOffCapacity;
-		LblGet(LBL.CAPACITY_DEF).text = "Attack Force capacity: " + hqAttr.mDefCapacity;
+		LblGet(LBL.CAPACITY_OFF).text = "Attack Force capacity: " + hqAttr.mOffCapacity;
+		LblGet(LBL.CAPACITY_DEF).text = "Defence Force capacity: " + hqAttr.mDefCapacity;
 
 		LblGet(LBL.VP_GEN_RATE).text = "VP generation per hour: " + hqAttr.mGenRate;
 		LblGet(LBL.VP_GEN_CAP).text = "VP generation capacity: " + hqAttr.mGenCap;

@@ -248,6 +248,7 @@ public class WndLeaderboard : WndModalTransitionBase<WndLeaderboard.BTN>
 	#endregion
 
 	bool mVisiting;
+	bool mFriendsFetched;
 	#region UNITY_CALLBACKS
 	protected override void OnAwake()
 	{				
@@ -259,6 +260,7 @@ public class WndLeaderboard : WndModalTransitionBase<WndLeaderboard.BTN>
 		mFriends.Init(mColorRowDefault, mColorRowMine);
 		mFriends.mOnVisit += OnVisit;
 		mFriends.mOnItmAdded += OnItmFriendAdd;
+		mToggleGroup.OnChange += OnToggle;
 	}
 
 	private void OnEnable()
@@ -280,6 +282,12 @@ public class WndLeaderboard : WndModalTransitionBase<WndLeaderboard.BTN>
 		bool globalSelected = (toggleGroup.SelectedIndex == 0);
 		mContentGlobal.SetActive(globalSelected);
 		mContentFriends.SetActive(!globalSelected);
+		// The friends list is fetched once, when its tab is first shown.
+		if(!globalSelected && !mFriendsFetched)
+		{
+			mFriendsFetched = true;
+			mFriends.FriendsGet();
+		}
 	}
 
 	private void OnVisit(PlayerInfo player)

@@ -114,8 +114,7 @@ public class WndUnitInfo : WndModalTransitionBase<WndUnitInfo.BTN>{
 
 	string VsLblEval(DMG_RATING rating){
 		int index = (int)rating;
-		// The upper bound equals Length, so a rating of 4 or more would still index out of range.
-		index = Mathf.Clamp(index, 0, VS_RATINGS.Length);
+		index = Mathf.Clamp(index, 0, VS_RATINGS.Length - 1);
 		return VS_RATINGS[index];
 	}
 
