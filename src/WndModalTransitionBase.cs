@@ -57,6 +57,10 @@ public abstract class WndModalTransitionBase<T> : MonoBehaviour{
 	}
 
 	public void UiItmAdd(GameObject itm){
+		// A window not yet woken takes all its items when it wakes.
+		if(mModal == null){
+			return;
+		}
 		var curState = itm.activeSelf;
 		itm.SetActive(true);
 

@@ -88,6 +88,11 @@ public class HomeBaseTests
 		Touches();
 	}
 
+	static string Name(PanelLeaderboardInfo row)
+	{
+		return row.transform.Find("mLblName").GetComponent<tk2dTextMesh>().text;
+	}
+
 	static CfgUnitDeployInfo Deploy(string json)
 	{
 		return CfgUnitDeployInfo.JsonDeserialize(json);
@@ -130,6 +135,14 @@ public class HomeBaseTests
 
 		TapWorld(new Vector3(-150, 0, -100));
 		Assert.True(Find("mPanelUnitInfo").activeSelf);
+		UnitBase unit = Object.FindObjectsOfType<UnitBase>().Single(u => u.position.x < -100);
+		Tap("mPanelStance/Stances/AGGRESIVE");
+		Assert.Equal(UnitBehaviourDefend.STANCE.AGGRESIVE, unit.GetComponent<UnitBehaviourDefend>().stance);
+		tk2dUIItem rotate = Find("mPanelUnitInfo/mBtnRotL").GetComponent<tk2dUIItem>();
+		rotate.Press();
+		Frames.RunSeconds(0.5f);
+		rotate.Release();
+		Assert.InRange(unit.transform.eulerAngles.y, 40f, 50f);
 		Tap("mPanelUnitInfo/mBtnRemove");
 		Assert.Equal(2, CfgDefenseLayout.JsonDeserialize(acc.layout).units.Count);
 		Assert.Equal(2, Object.FindObjectsOfType<UnitBase>().Length);
@@ -199,5 +212,138 @@ public class HomeBaseTests
 		Assert.Equal("Health: 2000^c0f0f +600", Text("mWndHQInfo/HP"));
 		Assert.StartsWith("Attack Force capacity: 20", Text("mWndHQInfo/CAPACITY_OFF"));
 		Assert.StartsWith("VP generation per hour: 200", Text("mWndHQInfo/VP_GEN_RATE"));
+	}
+
+	[Fact]
+	public void CollectingHqVpAddsTheAccruedAmountUnderTheCapsAndSavesTheDate()
+	{
+		// level 1: 200 VP an hour up to 1,000 waiting, 2,000 held at most
+		Account acc = Seed(vp: 1500);
+		acc.date = DateTimeElapsed.DateAddHour(DateTimeElapsed.DateUtcNowGet(), -10);
+		Base();
+		Assert.Equal("1,000", Text("mBtnRescHQVp/mLbl"));
+		Tap("mBtnRescHQVp");
+		Assert.Equal(2000, acc.vp);
+		Assert.True(DateTimeElapsed.DateElapsedHours(acc.date) < 0.01);
+		Assert.Equal("0", Text("mBtnRescHQVp/mLbl"));
+	}
+
+	[Fact]
+	public void LevelUpRaisesAndSavesTheHqLevel()
+	{
+		Account acc = Seed();
+		Base();
+		int exp = 0;
+		while (PlayerInfo.LevelGet(exp) < 4) exp += 10;
+		GlobalDataGame.Instance.MyExpUpdate(exp);
+		Frames.Run(2);
+
+		Assert.Equal(exp, acc.exp);
+		Assert.Equal(2, CfgUpgradeProgress.JsonDeserialize(acc.upgInfo).UpgradeLvlCurGet(STRUCTURES.HQ));
+		Assert.Equal(2600f, Object.FindObjectOfType<UnitHQ>().hitPoints);
+		Assert.True(Notice("Level Up!"));
+	}
+
+	[Fact]
+	public void DefenseLogOpensTheDetailOfTheTappedRowAndClearEmptiesItOnTheServer()
+	{
+		Account acc = Seed();
+		foreach (string name in new[] { "Ann", null, "Bob" })
+		{
+			DefenseLog log = new DefenseLog(name, 3, name == "Ann", 100, 10, 5);
+			log.UnitDeployedSet(UNITS.INFANTRY, 4);
+			acc.logs.Add(name == null ? "not a log" : log.JsonSerialize());
+		}
+		Base();
+
+		Tap("mBtnDefenseLog");
+		PanelDefenseEntry[] rows = Find("mWndDefLog").GetComponentsInChildren<PanelDefenseEntry>();
+		Assert.Equal(2, rows.Length);
+		rows[1].GetComponent<tk2dUIItem>().Tap();
+		Frames.Run(2);
+		Assert.Equal("Bob", Text("mWndDefLog/mWndDetail/mLblOppName"));
+		Assert.Equal("Our base was raided by", Text("mWndDefLog/mWndDetail/mLblHeading"));
+		Frames.RunSeconds(1.1f);
+		Tap("mWndDefLog/mWndDetail/CLOSE");
+		Frames.RunSeconds(1.1f);
+
+		Tap("mWndDefLog/CLEAR");
+		Assert.Empty(acc.logs);
+		Assert.True(Find("mWndDefLog/mLblEmpty").activeSelf);
+	}
+
+	[Fact]
+	public void LeaderboardListsPlayersByRepAndVisitLoadsTheirLayoutForTheScout()
+	{
+		Seed();
+		Server.Seed("p1", "Ace", 0, 900, 0, "{'terrainId':0,'structs':[],'units':[]}");
+		Server.Seed("p2", "Bee", 0, 500);
+		Base();
+
+		Tap("mBtnLeaderboard");
+		Frames.Run(2);
+		PanelLeaderboardInfo[] rows = Find("mWndLeaderboard").GetComponentsInChildren<PanelLeaderboardInfo>();
+		Assert.Equal(new[] { "Ace", "Bee", "Me" }, rows.Select(Name));
+		Assert.False(rows[2].transform.Find("mBtnVisit").gameObject.activeSelf);
+
+		rows[0].transform.Find("mBtnVisit").GetComponent<tk2dUIItem>().Tap();
+		Frames.Until(() => Application.loadedLevelName == "SceneRTSGameScout", 3, "scout scene");
+		GlobalDataGame gdg = GlobalDataGame.Instance;
+		Assert.Equal("{'terrainId':0,'structs':[],'units':[]}", gdg.cfgOppLayoutJson);
+		Assert.True(gdg.isVisiting);
+		Assert.Equal("Ace", gdg.playerInfoOpponentCur.info.name);
+	}
+
+	[Fact]
+	public void FriendsLeaderboardPairsFriendsWithTheirSocialNamesOnce()
+	{
+		Seed();
+		Server.Seed("email1", "Ace", 0, 300);
+		Server.Seed("email2", "Bee", 0, 700);
+		Server.Seed("stranger", "Cid", 0, 800);
+		OB2Social.Instance.Authenticate((ok, msg) => { });
+		Base();
+
+		Tap("mBtnLeaderboard");
+		Frames.RunSeconds(1.1f);
+		Tap("mWndLeaderboard/mToggleGroup/FRIENDS");
+		Frames.Run(2);
+		Tap("mWndLeaderboard/mToggleGroup/GLOBAL");
+		Tap("mWndLeaderboard/mToggleGroup/FRIENDS");
+		Frames.Run(2);
+		ScrollAreaLeaderboard friends = Find("mWndLeaderboard").GetComponentsInChildren<ScrollAreaLeaderboard>()[1];
+		Assert.Equal(new[] { "JohnDoeFriend2", "JohnDoeFriend0", "JohnDoe" }, friends.GetComponentsInChildren<PanelLeaderboardInfo>().Select(Name));
+	}
+
+	[Fact]
+	public void SettingsMuteTogglesPersistInPlayerPrefs()
+	{
+		Seed();
+		Base();
+		Tap("mBtnSettings");
+		Tap("mWndSettings/mToggleBgm");
+		Assert.Equal(1, PlayerPrefs.GetInt("BGMM"));
+		Assert.Equal(0, PlayerPrefs.GetInt("SFXM"));
+		Tap("mWndSettings/mToggleSfx");
+		Tap("mWndSettings/mToggleBgm");
+		Assert.Equal(0, PlayerPrefs.GetInt("BGMM"));
+		Assert.Equal(1, PlayerPrefs.GetInt("SFXM"));
+	}
+
+	[Fact]
+	public void TooltipShowsItsTextAndACameraPanDismissesIt()
+	{
+		Seed();
+		Base();
+		Tap("mProgressBarVp/Icon");
+		ToolTipGlobal tip = ToolTipGlobal.Instance;
+		Assert.True(tip.gameObject.activeSelf);
+		Assert.StartsWith("Victory Points", tip.GetComponentInChildren<tk2dTextMesh>().text);
+		Frames.RunSeconds(1.1f);
+
+		for (int x = 0; x <= 100; x += 10) Touches(new Vector3(x, 0, 0), new Vector3(x + 50, 0, 0));
+		Touches();
+		Frames.RunSeconds(1.1f);
+		Assert.False(tip.gameObject.activeSelf);
 	}
 }

@@ -235,6 +235,8 @@ namespace UnityEngine
 				if (text == null) Debug.LogError("Prefab " + owner.name + ": no text asset " + token);
 				return text;
 			}
+			// "." is the object's own component of the field's type (a window its part refers to)
+			if (typeof(Component).IsAssignableFrom(type) && token.Type == JTokenType.String && (string)token == ".") return owner.GetComponent(type);
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				// "#prefab": true holds a prefab: an asset outside the scene, as a Resources prefab is
