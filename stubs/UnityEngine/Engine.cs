@@ -101,6 +101,7 @@ namespace UnityEngine
 			quitRequested = false;
 			Application.loadedLevelName = string.Empty;
 			Time.Reset();
+			sFixedTime = 0f;
 			PlayerPrefs.DeleteAll();
 			if (sOnReset != null) sOnReset();
 		}
