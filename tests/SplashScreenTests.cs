@@ -99,4 +99,26 @@ public class SplashScreenTests
 		Assert.Equal(SCENE, Application.loadedLevelName);
 		Assert.False(Find("mWndEnterName").activeSelf);
 	}
+
+	[Fact]
+	public void LostConnectionOrAdminLogoutCountdownReturnsToTheSplashScreen()
+	{
+		Server.Seed("email3", "Veteran");
+		PlayerPrefs.SetInt("CTUT", 1);
+		Start();
+		Frames.Until(() => Application.loadedLevelName == "SceneRTSGameDefense", 10f, "base");
+		Frames.Until(() => SceneMgr.Instance.transitionState == SceneMgr.TRANSITION_STATE.IN_DONE, 5f, "base shown");
+
+		Server.ConnectionDrop();
+		Frames.Until(() => Application.loadedLevelName == SCENE, 3f, "splash after the lost connection");
+		Frames.Until(() => Application.loadedLevelName == "SceneRTSGameDefense", 10f, "base again");
+		Frames.Until(() => SceneMgr.Instance.transitionState == SceneMgr.TRANSITION_STATE.IN_DONE, 5f, "base shown again");
+
+		Server.AdminMessageSend("Server restarts in ", 2);
+		Frames.Run(3);
+		tk2dTextMesh systemMsg = Notifier.Instance.transform.Find("mLblSystemMsg").GetComponent<tk2dTextMesh>();
+		Assert.Equal("Server restarts in " + DateTimeElapsed.TimeFormat(2), systemMsg.text);
+		Frames.Until(() => Application.loadedLevelName == SCENE, 4f, "splash after the countdown");
+		Assert.False(systemMsg.gameObject.activeSelf);
+	}
 }
