@@ -31,6 +31,23 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void MachineGunShootsTheAttackerInRangeWithTracersUntilItIsDestroyed()
+	{
+		mFacade.StructureCreate(STRUCTURES.MACHINE_GUN, 1, new Vector3(300f, 0f, 200f), Vector3.zero);
+		// Inside the gun's range of 150, outside the infantry's 80; the other well out of range.
+		UnitBase attacker = mFacade.UnitCreate(UNITS.INFANTRY, 1, FACTION.OFFENSE, new Vector3(300f, 0f, 80f));
+		UnitBase far = mFacade.UnitCreate(UNITS.INFANTRY, 1, FACTION.OFFENSE, new Vector3(300f, 0f, -100f));
+
+		Frames.Until(() => attacker.hitPoints < 100f, 5f, "first hit");
+		// Level 1 gun deals 10 a shot, GOOD (1.1) against infantry by its ratings.
+		Assert.Equal(100f - 11f, attacker.hitPoints);
+		Frames.Until(() => attacker == null, 20f, "attacker destroyed");
+		Frames.RunSeconds(2f);
+		Assert.Equal(100f, far.hitPoints);
+		Assert.Equal(4, Object.FindObjectOfType<ProjectileCollection>().ProjectileGet(PROJECTILES.BULLET_TRACER).transform.childCount);
+	}
+
+	[Fact]
 	public void UnitOrderedToAPointGoesAroundTheWall()
 	{
 		UnitBase unit = mFacade.UnitCreate(UNITS.INFANTRY, 1, FACTION.OFFENSE, new Vector3(-300f, 0f, 0f));
