@@ -214,6 +214,7 @@ public class CfgUnitDeployInfo
         catch (System.Exception ex) 
         {
             Debug.LogError( ex.Message );
+            deserialObj = defaultInfo;
         }
 
         return deserialObj;

@@ -100,6 +100,7 @@ public class CfgUpgradeProgress
         catch (System.Exception e)
         {
             Debug.LogError("CfgUpgradeProgress Exception:" + e.Message);
+            cfg = defaultProgress;
         }
         return cfg;
     }

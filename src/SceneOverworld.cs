@@ -432,7 +432,8 @@ public class SceneOverworld : MonoBehaviour
     {
         switch(curBtn)
         {
-            case WndCampaignReplay.BTN.MISSION:
+            case WndCampaignReplay.BTN.DONE:
+            case WndCampaignReplay.BTN.CLOSE:
                 CfgMissionLoad(mWndCampaignReplay.selectedMission);
                 mWndCampaign.MissionDescriptionSet(mWndCampaignReplay.selectedMission, mCfgMission.mRewardXp, mCfgMission.mRewardVp);
                 break;

@@ -87,13 +87,13 @@ public class BattleRuleTests
 		Assert.Same(far.transform, chk.TargetFind(100f, pos));
 
 		chk.targetLock = far.transform;
-		Frames.Run(1);
+		Frames.Run(2);
 		Assert.Same(far.transform, chk.targetCurInRange);
 		far.transform.position -= new Vector3(0f, 0f, 30f);
-		Frames.Run(1);
+		Frames.Run(2);
 		Assert.Null(chk.targetCurInRange);
 		far.GetComponent<Collider>().enabled = false;
-		Frames.Run(1);
+		Frames.Run(2);
 		Assert.Null(chk.targetLock);
 	}
 

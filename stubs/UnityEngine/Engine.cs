@@ -84,9 +84,13 @@ namespace UnityEngine
 		/// <summary>Destroys everything, kept objects too, and clears time, prefs and resources.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in sObjects.ToArray())
+			// again while teardown callbacks (OnDisable, OnDestroy) made new objects, such as singletons
+			while (sObjects.Exists(go => go.mTransform.mParent == null && !go.mDestroyed))
 			{
-				if (go.mTransform.mParent == null && !go.mDestroyed) DestroyNow(go);
+				foreach (GameObject go in sObjects.ToArray())
+				{
+					if (go.mTransform.mParent == null && !go.mDestroyed) DestroyNow(go);
+				}
 			}
 			sObjects.Clear();
 			sBehaviours.Clear();
@@ -96,6 +100,7 @@ namespace UnityEngine
 			quitRequested = false;
 			Application.loadedLevelName = string.Empty;
 			Time.Reset();
+			sFixedTime = 0f;
 			PlayerPrefs.DeleteAll();
 			if (sOnReset != null) sOnReset();
 		}

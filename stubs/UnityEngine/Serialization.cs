@@ -153,7 +153,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Keys are component classes with their field values, "/Name" a child object
-		/// described the same way, "#active", "#tag" and "#layer" the object's own settings.</summary>
+		/// described the same way, "#active", "#tag" and "#layer" the object's own settings; among a
+		/// component's field values, "/Name" is a child and a class name another component of its object.</summary>
 		internal static void ApplyComponents(GameObject go, JObject desc, int depth)
 		{
 			foreach (JProperty prop in desc.Properties())
@@ -195,7 +196,18 @@ namespace UnityEngine
 			foreach (JProperty prop in values.Properties())
 			{
 				if (ApplySetting(owner, prop)) continue;
+				if (prop.Name.StartsWith("/"))
+				{
+					ApplyComponents(Child(owner, prop.Name.Substring(1)).gameObject, (JObject)prop.Value, depth + 1);
+					continue;
+				}
 				FieldInfo f = fields.Find(x => x.Name == prop.Name);
+				Type other = f == null ? Engine.FindType(prop.Name) : null;
+				if (other != null && target is Component)
+				{
+					ApplyValues(owner.GetComponent(other) ?? Engine.AddComponent(owner, other, false), prop.Value as JObject, owner, depth);
+					continue;
+				}
 				if (f == null)
 				{
 					Debug.LogError("Prefab " + owner.name + ": " + target.GetType().Name + " has no field " + prop.Name);
