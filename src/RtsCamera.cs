@@ -37,6 +37,8 @@ public class RtsCamera : MonoBehaviour
 	{
 		mCam = GetComponent<Camera>();
 		mCamClamp = GetComponent<CameraPanRotZoomClamp>();
+		// the world's range circles and drawn paths are lines for this camera
+		LineRangeDisplay.CAMERA_TOP = ClickDrawPath.CAMERA_TOP = mCam;
 		mZoomRef = zoomCur;
 		mPitchIso = transform.eulerAngles.x;
 		CAM_SCALE_RELATIVE = Vector3.one;

@@ -248,6 +248,7 @@ namespace UnityEngine
 		internal static void HierarchyActiveChanged(GameObject go)
 		{
 			if (go.mIsAsset) return;
+			List<MonoBehaviour> waking = new List<MonoBehaviour>();
 			foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
 			{
 				bool active = t.mGameObject.activeInHierarchy;
@@ -255,10 +256,29 @@ namespace UnityEngine
 				{
 					MonoBehaviour mb = c as MonoBehaviour;
 					if (mb == null || mb.mDestroyed) continue;
-					if (active) Activate(mb);
+					if (active) waking.Add(mb);
 					else Deactivate(mb, true);
 				}
 			}
+			// by the project's Script Execution Order, then in hierarchy order
+			foreach (MonoBehaviour mb in System.Linq.Enumerable.OrderBy(waking, ExecutionOrder)) Activate(mb);
+		}
+
+		static Dictionary<string, int> sExecutionOrder;
+
+		/// <summary>A script's place in Unity's Script Execution Order setting, read from
+		/// Resources/ProjectSettings/ScriptExecutionOrder.json (class name: order); 0 when not listed.</summary>
+		static int ExecutionOrder(MonoBehaviour mb)
+		{
+			if (sExecutionOrder == null)
+			{
+				string path = System.IO.Path.Combine(Resources.root, "ProjectSettings", "ScriptExecutionOrder.json");
+				sExecutionOrder = System.IO.File.Exists(path)
+					? Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, int>>(System.IO.File.ReadAllText(path))
+					: new Dictionary<string, int>();
+			}
+			int order;
+			return sExecutionOrder.TryGetValue(mb.GetType().Name, out order) ? order : 0;
 		}
 
 		internal static void EnabledChanged(Behaviour b)

@@ -63,11 +63,16 @@ namespace UnityEngine
 			FillObject(comp, comp.gameObject, depth);
 		}
 
+		/// <summary>The fields a description gave null: they hold nothing, as in a scene saved so.</summary>
+		static readonly ConditionalWeakTable<object, HashSet<string>> sNone = new ConditionalWeakTable<object, HashSet<string>>();
+
 		static void FillObject(object target, GameObject owner, int depth)
 		{
+			HashSet<string> none;
+			sNone.TryGetValue(target, out none);
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
-				if (f.DeclaringType.Assembly == sStubAssembly) continue;
+				if (f.DeclaringType.Assembly == sStubAssembly || (none != null && none.Contains(f.Name))) continue;
 				object v = f.GetValue(target);
 				object nv = FillValue(f.FieldType, v, f.Name, EnumNames(f), owner, depth);
 				if (!ReferenceEquals(v, nv)) f.SetValue(target, nv);
@@ -153,7 +158,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Keys are component classes with their field values, "/Name" a child object
-		/// described the same way, "#active", "#tag" and "#layer" the object's own settings; among a
+		/// described the same way, "#active", "#tag", "#layer", "#position" and "#rotation" (local, Euler degrees) the object's own settings; among a
 		/// component's field values, "/Name" is a child and a class name another component of its object.</summary>
 		internal static void ApplyComponents(GameObject go, JObject desc, int depth)
 		{
@@ -185,6 +190,9 @@ namespace UnityEngine
 				case "#active": go.mActiveSelf = (bool)prop.Value; return true;
 				case "#tag": go.tag = (string)prop.Value; return true;
 				case "#layer": go.layer = (int)prop.Value; return true;
+				case "#position": go.mTransform.localPosition = prop.Value.ToObject<Vector3>(); return true;
+				case "#rotation": go.mTransform.localEulerAngles = prop.Value.ToObject<Vector3>(); return true;
+				case "#prefab": return true;
 			}
 			return false;
 		}
@@ -213,6 +221,7 @@ namespace UnityEngine
 					Debug.LogError("Prefab " + owner.name + ": " + target.GetType().Name + " has no field " + prop.Name);
 					continue;
 				}
+				if (prop.Value.Type == JTokenType.Null) sNone.GetOrCreateValue(target).Add(f.Name);
 				f.SetValue(target, ToValue(f.FieldType, prop.Value, f.Name, EnumNames(f), owner, depth));
 			}
 		}
@@ -228,16 +237,28 @@ namespace UnityEngine
 			}
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
-				Transform child = Child(owner, name);
-				if (type == typeof(GameObject) || type == typeof(Transform))
+				// "#prefab": true holds a prefab: an asset outside the scene, as a Resources prefab is
+				bool prefab = token is JObject && (bool?)token["#prefab"] == true;
+				int d = prefab ? 0 : depth + 1;
+				if (prefab) Engine.sBuildingAsset++;
+				try
 				{
-					ApplyComponents(child.gameObject, token as JObject, depth + 1);
-					return type == typeof(GameObject) ? (object)child.gameObject : child;
+					Transform child = prefab ? new GameObject(name, true).mTransform : Child(owner, name);
+					// an abstract field type takes the object's component of its kind
+					if (type == typeof(GameObject) || type == typeof(Transform) || type.IsAbstract)
+					{
+						ApplyComponents(child.gameObject, token as JObject, d);
+						return type == typeof(GameObject) ? (object)child.gameObject : child.GetComponent(type);
+					}
+					Component c = Engine.AddComponent(child.gameObject, type, false);
+					ApplyValues(c, token as JObject, child.gameObject, d);
+					foreach (Component each in child.gameObject.mComponents.ToArray()) FillPlaceholders(each, d);
+					return c;
 				}
-				Component c = Engine.AddComponent(child.gameObject, type, false);
-				ApplyValues(c, token as JObject, child.gameObject, depth + 1);
-				foreach (Component each in child.gameObject.mComponents.ToArray()) FillPlaceholders(each, depth + 1);
-				return c;
+				finally
+				{
+					if (prefab) Engine.sBuildingAsset--;
+				}
 			}
 			if (typeof(Object).IsAssignableFrom(type))
 			{
