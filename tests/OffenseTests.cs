@@ -43,14 +43,14 @@ public class OffenseTests
 		return opp;
 	}
 
-	static void Touches(params Vector3[] worldPts)
+	public static void Touches(params Vector3[] worldPts)
 	{
 		Input.SetTouches(worldPts.Select((p, i) => new Touch { fingerId = i, position = Camera.main.WorldToScreenPoint(p), phase = TouchPhase.Moved }).ToArray());
 		Engine.Step(Frames.DT);
 	}
 
 	/// <summary>Drags a unit from the units panel to the point, as a finger does.</summary>
-	static void Deploy(UNITS unit, Vector3 to)
+	public static void Deploy(UNITS unit, Vector3 to)
 	{
 		tk2dUIItem item = Engine.FindPath(ROOT + "mPanelUnits/" + unit).GetComponent<tk2dUIItem>();
 		item.Press();
