@@ -77,11 +77,12 @@ public class OverworldTests
 	}
 
 	[Fact]
-	public void AnOnlineOpponentCannotBeAttackedAndAnOfflineOneLoadsItsLayout()
+	public void AnOnlineOpponentCannotBeAttackedAndAnOfflineOneIsScoutedWithItsBase()
 	{
-		Account opp = Server.Seed("opp", "Opp", 0, 5, 300, "{'terrainId':7,'structs':[],'units':[]}");
+		Account opp = Server.Seed("opp", "Opp", 0, 5, 300, "{'terrainId':7,'structs':[{'mType':'HQ','mPos':{'x':40,'y':0,'z':40},'mRot':{'x':0,'y':0,'z':0}}],'units':[]}");
 		LogIn(0, 5, 500);
 		Open();
+		Frames.Until(() => !SceneMgr.Instance.isTransitioning, 3f, "fade in");
 		Players().First(b => b.oppInfo != null).GetComponent<tk2dUIItem>().Tap();
 		opp.online = true;
 		Tap("mPanelIslandInfo/mBtnAttack");
@@ -90,11 +91,11 @@ public class OverworldTests
 		Assert.Null(GlobalDataGame.Instance.cfgOppLayoutJson);
 
 		opp.online = false;
-		Tap("mPanelIslandInfo/mBtnAttack");
-		Frames.Until(() => GlobalDataGame.Instance.cfgOppLayoutJson != null, 2f, "layout");
-		Assert.Equal(opp.layout, GlobalDataGame.Instance.cfgOppLayoutJson);
+		Tap("mPanelIslandInfo/mBtnScout");
+		Frames.Until(() => Application.loadedLevelName == "SceneRTSGameScout", 5f, "scout scene");
+		Frames.RunSeconds(1.6f);
 		Assert.Equal("Opp", GlobalDataGame.Instance.playerInfoOpponentCur.info.name);
-		Assert.True(SceneMgr.Instance.isTransitioning);
+		Assert.Equal(new Vector3(40, 0, 40), Object.FindObjectOfType<UnitHQ>().position);
 	}
 
 	[Fact]

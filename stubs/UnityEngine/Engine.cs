@@ -186,7 +186,11 @@ namespace UnityEngine
 				root.mActiveSelf = false;
 				AddComponent(root, rootType, false);
 				string desc = System.IO.Path.Combine(Resources.root, "Scenes", name + ".scene.json");
-				if (System.IO.File.Exists(desc)) Serialization.ApplyComponents(root, Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(desc)), 0);
+				if (System.IO.File.Exists(desc))
+				{
+					Serialization.ApplyComponents(root, Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(desc)), 0);
+					Serialization.RefsResolve(root);
+				}
 				else foreach (Component comp in root.mComponents.ToArray()) Serialization.FillPlaceholders(comp, 0);
 				root.SetActive(true);
 			}

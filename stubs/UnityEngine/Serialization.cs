@@ -154,12 +154,23 @@ namespace UnityEngine
 			JObject desc = JObject.Parse(json);
 			GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1), true);
 			ApplyComponents(go, desc, 0);
+			RefsResolve(go);
 			return go;
+		}
+
+		static readonly List<Action<GameObject>> sRefs = new List<Action<GameObject>>();
+
+		/// <summary>Sets the fields that a description gave as "@path" references under this root.</summary>
+		internal static void RefsResolve(GameObject root)
+		{
+			foreach (Action<GameObject> resolve in sRefs.ToArray()) resolve(root);
+			sRefs.Clear();
 		}
 
 		/// <summary>Keys are component classes with their field values, "/Name" a child object
 		/// described the same way, "#active", "#tag", "#layer", "#position" and "#rotation" (local, Euler degrees) the object's own settings; among a
-		/// component's field values, "/Name" is a child and a class name another component of its object.</summary>
+		/// component's field values, "/Name" is a child, a class name another component of its object and
+		/// "@a/b" the object at that path under the root.</summary>
 		internal static void ApplyComponents(GameObject go, JObject desc, int depth)
 		{
 			foreach (JProperty prop in desc.Properties())
@@ -222,6 +233,14 @@ namespace UnityEngine
 					continue;
 				}
 				if (prop.Value.Type == JTokenType.Null) sNone.GetOrCreateValue(target).Add(f.Name);
+				string refPath = prop.Value.Type == JTokenType.String ? (string)prop.Value : null;
+				if (refPath != null && refPath.StartsWith("@") && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
+				{
+					// "@a/b": the object at that path under the scene or prefab root, once it is built
+					sNone.GetOrCreateValue(target).Add(f.Name);
+					sRefs.Add(root => { Transform t = root.mTransform.Find(refPath.Substring(1)); f.SetValue(target, t == null ? null : f.FieldType == typeof(GameObject) ? (object)t.gameObject : t.GetComponent(f.FieldType)); });
+					continue;
+				}
 				f.SetValue(target, ToValue(f.FieldType, prop.Value, f.Name, EnumNames(f), owner, depth));
 			}
 		}
