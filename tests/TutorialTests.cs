@@ -1,0 +1,125 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The tutorials played through to their end by touches and taps, from their scene descriptions.
+/// </summary>
+public class TutorialTests
+{
+	public TutorialTests()
+	{
+		Engine.Reset();
+		WndModal.ModalListClear();
+	}
+
+	static Touch T(int id, Vector2 p)
+	{
+		return new Touch { fingerId = id, position = p, phase = TouchPhase.Moved };
+	}
+
+	/// <summary>One frame with these fingers down (screen points).</summary>
+	static void Fingers(params Vector2[] pts)
+	{
+		Input.SetTouches(pts.Select((p, i) => T(i, p)).ToArray());
+		Engine.Step(Frames.DT);
+	}
+
+	static Vector2 Scr(Vector3 world)
+	{
+		return Camera.main.WorldToScreenPoint(world);
+	}
+
+	static void Lift()
+	{
+		for (int i = 0; i < 3; i++) Fingers();
+	}
+
+	static void TapScreen(Vector2 p)
+	{
+		Fingers(p);
+		Lift();
+	}
+
+	/// <summary>Two fingers from a0/b0 to a1/b1 over some frames, then lifted.</summary>
+	static void TwoFingers(Vector2 a0, Vector2 b0, Vector2 a1, Vector2 b1)
+	{
+		for (int i = 0; i <= 6; i++) Fingers(Vector2.Lerp(a0, a1, i / 6f), Vector2.Lerp(b0, b1, i / 6f));
+		Lift();
+	}
+
+	/// <summary>One finger from the world point a to b.</summary>
+	static void DragWorld(Vector3 a, Vector3 b)
+	{
+		for (int i = 0; i <= 10; i++) Fingers(Scr(Vector3.Lerp(a, b, i / 10f)));
+		Lift();
+	}
+
+	static void Tap(string path)
+	{
+		Assert.True(Engine.FindPath(path).GetComponent<tk2dUIItem>().Tap(), path);
+		Frames.Run(2);
+	}
+
+	[Fact]
+	public void TheDefenseTutorialReachesItsEndAndHandsOnToTheOffenseTutorial()
+	{
+		const string R = "SceneRTSTutorialDefense/";
+		OverworldTests.LogIn(0, 5, 500);
+		Engine.LoadScene("SceneRTSTutorialDefense");
+		Frames.RunSeconds(2.5f);
+		DialogSequence dialog = Object.FindObjectOfType<DialogSequence>();
+		CampaignTests.DialogThrough(dialog);
+		Frames.Run(3);
+
+		Vector2 c = new Vector2(Screen.width / 2, Screen.height / 2), dx = new Vector2(100, 0), dy = new Vector2(0, 120);
+		TwoFingers(c - dx, c + dx, c - dx + dy, c + dx + dy);
+		Frames.Run(3);
+		TwoFingers(c - dx, c + dx, c - 2 * dx, c + 2 * dx);
+		Frames.Run(3);
+		Vector2 r = new Vector2(dx.x * Mathf.Cos(0.5f), dx.x * Mathf.Sin(0.5f));
+		TwoFingers(c - dx, c + dx, c - r, c + r);
+		Frames.Run(3);
+		Frames.RunSeconds(2.5f);
+		TapScreen(c);
+		Frames.RunSeconds(1.5f);
+		UnitHQ hq = Object.FindObjectOfType<UnitHQ>();
+		DragWorld(hq.position, hq.position + new Vector3(-80, 0, -40));
+		Frames.Run(3);
+		Assert.Equal(-72f, hq.position.x, 0);
+		Frames.RunSeconds(1f);
+		TapScreen(c);
+		Frames.RunSeconds(0.5f);
+		Tap(R + "mPanelUnitInfo/mBtnRotL");
+		Tap(R + "mPanelUnitInfo/mBtnRotR");
+		Tap(R + "mBtnTrainDef");
+		Frames.RunSeconds(1.2f);
+		Tap(R + "mWndTrainingDef/INFANTRY/mBtnUnit");
+		Frames.RunSeconds(1.2f);
+		Frames.RunSeconds(2.5f);
+		Vector3 spot = hq.position + new Vector3(90, 0, -20);
+		tk2dUIItem inf = Engine.FindPath(R + "mPanelUnit/INFANTRY").GetComponent<tk2dUIItem>();
+		inf.Press();
+		for (int i = 0; i <= 10; i++) Fingers(Scr(spot + new Vector3(0, 0, 10 * (10 - i))));
+		Fingers();
+		inf.Release();
+		Lift();
+		Frames.RunSeconds(1.5f);
+		UnitBase unit = Object.FindObjectOfType<UnitBase>();
+		TapScreen(Scr(unit.position));
+		Frames.Run(3);
+		Tap(R + "mPanelUnitInfo/mBtnRotL");
+		Tap(R + "mPanelUnitInfo/mBtnRotR");
+		for (int i = 0; i < 4; i++)
+		{
+			Frames.Run(3);
+			TapScreen(c);
+		}
+		Tap(R + "mPanelStance/Stances/AGGRESIVE");
+		Assert.Equal(UnitBehaviourDefend.STANCE.AGGRESIVE, unit.GetComponent<UnitBehaviourDefend>().stance);
+		Frames.RunSeconds(2.5f);
+		CampaignTests.DialogThrough(dialog);
+		Frames.Until(() => Application.loadedLevelName == "SceneRTSTutorialOffense", 5f, "offense tutorial");
+		Assert.False(GlobalDataGame.Instance.isTutorialCompleted);
+	}
+}
