@@ -51,7 +51,7 @@ public class TutorialTests
 	/// <summary>One finger from the world point a to b.</summary>
 	static void DragWorld(Vector3 a, Vector3 b)
 	{
-		for (int i = 0; i <= 10; i++) Fingers(Scr(Vector3.Lerp(a, b, i / 10f)));
+		for (int i = 0; i <= 40; i++) Fingers(Scr(Vector3.Lerp(a, b, i / 40f)));
 		Lift();
 	}
 
@@ -121,5 +121,80 @@ public class TutorialTests
 		CampaignTests.DialogThrough(dialog);
 		Frames.Until(() => Application.loadedLevelName == "SceneRTSTutorialOffense", 5f, "offense tutorial");
 		Assert.False(GlobalDataGame.Instance.isTutorialCompleted);
+	}
+
+	/// <summary>Drags from the panel's infantry button to the world point.</summary>
+	static void Deploy(string panelBtn, Vector3 to)
+	{
+		tk2dUIItem inf = Engine.FindPath(panelBtn).GetComponent<tk2dUIItem>();
+		inf.Press();
+		for (int i = 0; i <= 10; i++) Fingers(Scr(to + new Vector3(0, 0, 10 * (10 - i))));
+		Fingers();
+		inf.Release();
+		Lift();
+	}
+
+	[Fact]
+	public void TheOffenseTutorialReachesItsEndAndSetsTheTutorialFlag()
+	{
+		const string R = "SceneRTSTutorialOffense/";
+		Vector2 c = new Vector2(Screen.width / 2, Screen.height / 2);
+		OverworldTests.LogIn(0, 5, 500);
+		Engine.LoadScene("SceneRTSTutorialOffense");
+		Frames.RunSeconds(2.5f);
+		DialogSequence dialog = Object.FindObjectOfType<DialogSequence>();
+		CampaignTests.DialogThrough(dialog);
+		Frames.Run(3);
+		Tap(R + "mBtnTrainOff");
+		Frames.RunSeconds(1.2f);
+		Tap(R + "mWndTrainingOff/INFANTRY/mBtnUnit");
+		Frames.RunSeconds(1.2f);
+		Deploy(R + "mPanelUnit/INFANTRY", new Vector3(300, 0, 0));
+		Frames.RunSeconds(1f);
+		UnitBase unit = Object.FindObjectsOfType<UnitBase>().First(u => u.faction == FACTION.OFFENSE && u.gameObject.activeInHierarchy);
+		DragWorld(unit.position, unit.position + new Vector3(-100, 0, 0));
+		Frames.RunSeconds(8f);
+		TapScreen(c);
+		Frames.RunSeconds(2.5f);
+		TapScreen(c);
+		Frames.RunSeconds(0.5f);
+		// the enemy is put 550 ahead of the unit; a path drawn towards it brings it into range
+		UnitBase enemy = Object.FindObjectsOfType<UnitBase>().First(u => u.faction == FACTION.DEFENSE);
+		DragWorld(unit.position, enemy.position + new Vector3(0, 0, -50));
+		Frames.Until(() => enemy.hitPoints < 100, 40f, "first shot");
+		// the fights are cut short: the tutorial waits only for the enemies' destruction
+		enemy.ApplyDamage(1000f);
+		for (int i = 0; i < 2; i++)
+		{
+			Frames.RunSeconds(1f);
+			TapScreen(c);
+		}
+		Frames.RunSeconds(1.5f);
+		Tap(R + "mBtnTrainOff");
+		Frames.RunSeconds(1.2f);
+		for (int i = 0; i < 3; i++) Tap(R + "mWndTrainingOff/INFANTRY/mBtnUnit");
+		Frames.RunSeconds(1.2f);
+		Vector3[] spots = { new Vector3(300, 0, -100), new Vector3(330, 0, -50), new Vector3(270, 0, -50) };
+		foreach (Vector3 spot in spots) Deploy(R + "mPanelUnit/INFANTRY", spot);
+		Frames.RunSeconds(1f);
+		Assert.Equal(4, Object.FindObjectsOfType<UnitBase>().Count(u => u.faction == FACTION.OFFENSE));
+		// a loop drawn round the three new units selects them
+		Vector3 mid = new Vector3(300, 0, -70);
+		Fingers(Scr(mid + new Vector3(90, 0, 0)));
+		for (int i = 0; i <= 40; i++) Fingers(Scr(mid + Quaternion.Euler(0, 9 * i, 0) * new Vector3(90, 0, 0)));
+		Lift();
+		Frames.Run(3);
+		UnitBase lead = Object.FindObjectsOfType<UnitBase>().Where(u => u.faction == FACTION.OFFENSE).OrderBy(u => u.position.z).First();
+		DragWorld(lead.position, lead.position + new Vector3(-150, 0, 0));
+		Frames.RunSeconds(13.5f);
+		foreach (UnitBase foe in Object.FindObjectsOfType<UnitBase>().Where(u => u.faction == FACTION.DEFENSE)) foe.ApplyDamage(1000f);
+		Frames.RunSeconds(1f);
+		Object.FindObjectOfType<UnitHQ>().ApplyDamage(100000f);
+		Frames.RunSeconds(1f);
+		TapScreen(c);
+		Frames.RunSeconds(2.5f);
+		CampaignTests.DialogThrough(dialog);
+		Assert.True(GlobalDataGame.Instance.isTutorialCompleted);
+		Frames.Until(() => Application.loadedLevelName == "SceneRTSGameDefense", 5f, "home base");
 	}
 }
