@@ -84,13 +84,12 @@ namespace UnityEngine
 		/// <summary>Destroys everything, kept objects too, and clears time, prefs and resources.</summary>
 		public static void Reset()
 		{
-			// again while the scripts' OnDisable and OnDestroy made new objects (a singleton asked for)
-			for (bool any = true; any; )
+			// again while teardown callbacks (OnDisable, OnDestroy) made new objects, such as singletons
+			while (sObjects.Exists(go => go.mTransform.mParent == null && !go.mDestroyed))
 			{
-				any = false;
 				foreach (GameObject go in sObjects.ToArray())
 				{
-					if (go.mTransform.mParent == null && !go.mDestroyed) { DestroyNow(go); any = true; }
+					if (go.mTransform.mParent == null && !go.mDestroyed) DestroyNow(go);
 				}
 			}
 			sObjects.Clear();

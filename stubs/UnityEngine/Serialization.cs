@@ -33,7 +33,7 @@ namespace UnityEngine
 				bool stub = t.Assembly == sStubAssembly;
 				foreach (FieldInfo f in t.GetFields(FIELDS))
 				{
-					if (f.IsStatic || f.IsLiteral || f.IsNotSerialized) continue;
+					if (f.IsStatic || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					if (stub || ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly && IsSerializableType(f.FieldType))) res.Add(f);
 				}
@@ -254,6 +254,8 @@ namespace UnityEngine
 				if (text == null) Debug.LogError("Prefab " + owner.name + ": no text asset " + token);
 				return text;
 			}
+			// "." is the object's own component of the field's type (a window its part refers to)
+			if (typeof(Component).IsAssignableFrom(type) && token.Type == JTokenType.String && (string)token == ".") return owner.GetComponent(type);
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				// "#prefab": true holds a prefab: an asset outside the scene, as a Resources prefab is
