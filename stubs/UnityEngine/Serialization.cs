@@ -153,18 +153,21 @@ namespace UnityEngine
 		{
 			JObject desc = JObject.Parse(json);
 			GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1), true);
+			int refsBefore = sRefs.Count;
 			ApplyComponents(go, desc, 0);
-			RefsResolve(go);
+			RefsResolve(go, refsBefore);
 			return go;
 		}
 
 		static readonly List<Action<GameObject>> sRefs = new List<Action<GameObject>>();
 
-		/// <summary>Sets the fields that a description gave as "@path" references under this root.</summary>
-		internal static void RefsResolve(GameObject root)
+		/// <summary>Sets the fields that a description gave as "@path" references under this root,
+		/// those noted since the first-th (a prefab loaded while a scene is described has its own).</summary>
+		internal static void RefsResolve(GameObject root, int first = 0)
 		{
-			foreach (Action<GameObject> resolve in sRefs.ToArray()) resolve(root);
-			sRefs.Clear();
+			List<Action<GameObject>> mine = sRefs.GetRange(first, sRefs.Count - first);
+			sRefs.RemoveRange(first, mine.Count);
+			foreach (Action<GameObject> resolve in mine) resolve(root);
 		}
 
 		/// <summary>Keys are component classes with their field values, "/Name" a child object
@@ -256,6 +259,13 @@ namespace UnityEngine
 			}
 			// "." is the object's own component of the field's type (a window its part refers to)
 			if (typeof(Component).IsAssignableFrom(type) && token.Type == JTokenType.String && (string)token == ".") return owner.GetComponent(type);
+			// another string names a prefab in Resources, as a scene refers to a prefab asset
+			if ((type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && token.Type == JTokenType.String)
+			{
+				GameObject asset = Resources.Load((string)token) as GameObject;
+				if (asset == null) Debug.LogError("Prefab " + owner.name + ": no prefab " + token);
+				return asset == null || type == typeof(GameObject) ? (object)asset : asset.GetComponent(type);
+			}
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				// "#prefab": true holds a prefab: an asset outside the scene, as a Resources prefab is
