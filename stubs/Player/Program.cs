@@ -4,7 +4,8 @@
 //   tap PATH         press and release the tk2dUIItem at that object path (names joined by '/')
 //   type PATH TEXT   set the text of the tk2dUITextInput at that path
 //   wait SECONDS     run that many seconds of frames before the next command
-//   look             print the scene's name and the active objects that show text, with their paths
+//   look             print the scene's name and the active objects that show text, and the buttons,
+//                    with their paths
 //   quit             end (as does the end of input)
 using System;
 using System.Collections.Concurrent;
@@ -107,6 +108,10 @@ static class Program
 			foreach (tk2dUITextInput input in root.GetComponentsInChildren<tk2dUITextInput>())
 			{
 				Console.WriteLine(">   " + Engine.PathOf(input.gameObject) + " [input]: " + input.Text);
+			}
+			foreach (tk2dUIItem button in root.GetComponentsInChildren<tk2dUIItem>())
+			{
+				if (button.enabled) Console.WriteLine(">   " + Engine.PathOf(button.gameObject) + " [button]");
 			}
 		}
 	}
