@@ -32,4 +32,18 @@ public class UnitChinook : UnitAirHover
 		mRotorMain.Rotate(Vector3.forward, 20f);
 		mRotorTail.Rotate(Vector3.forward, 20f);
 	}
+	
+	protected override void OnDeathEnter()
+	{
+		base.OnDeathEnter();
+		
+		Quaternion rotation = Quaternion.Euler(270f, 0f, 0f);
+		ParticleSystem psDestroy = (ParticleSystem)Instantiate(mParticleOnDestroyed, transform.position, rotation);
+		ParticleSystem psSmoke = (ParticleSystem)Instantiate(mParticleSmoke, transform.position, rotation);
+		
+		Destroy(psDestroy.gameObject, psDestroy.duration);
+		Destroy(psSmoke.gameObject, psSmoke.duration + psSmoke.startLifetime);
+		
+		RTSObjDestroy(false);
+	}
 }

@@ -37,14 +37,23 @@ public abstract class UnitSteerAir : UnitBase
 		SteerSeperate();
 	}
 
+	/// <summary>
+	/// A drawn path lies on the ground: the unit follows it and stops over its end at its own height.
+	/// </summary>
 	protected override void OnDestMoveUpdate()
 	{
 		Vector3 force = mAgentSteer.SteerFollowPathArriveDecelerate(PATH_FUTURE_POS, PATH_RADIUS, mSteerForceMax);
+		force.y = 0f;
 		mAgentSteer.ApplyForce(force, mSteerForceMax);
 		SteerSeperate();
 
-		if(mAgentSteer.steerPathCur != null &&
-		   mAgentSteer.EvaluateStop(mAgentSteer.steerPathCur.lastPt, mAgentSteer.radius * 2f, 0.75f, mUnitGroup, mAgentSteer.radius * 3f))
+		if(mAgentSteer.steerPathCur == null)
+		{
+			return;
+		}
+		Vector3 end = mAgentSteer.steerPathCur.lastPt;
+		end.y = mTransform.position.y;
+		if(mAgentSteer.EvaluateStop(end, mAgentSteer.radius * 2f, 0.75f, mUnitGroup, mAgentSteer.radius * 3f))
 		{
 			Stop();
 		}
@@ -62,6 +71,7 @@ public abstract class UnitSteerAir : UnitBase
 		if(mAgentSteer.steerPathCur != null)
 		{
 			force = mAgentSteer.SteerFollowPathArriveDecelerate(PATH_FUTURE_POS, PATH_RADIUS, mSteerForceMax);
+			force.y = 0f;
 		}
 		else if(target != null)
 		{

@@ -19,14 +19,14 @@ public class OffenseTests
 		WndModal.ModalListClear();
 	}
 
-	/// <summary>Me with an army of infantry, an opponent with an HQ and an infantry; attacks from
-	/// the overworld and waits for the pregame.</summary>
-	static Account Attack(int army, out Account me)
+	/// <summary>Me with an army of one unit type (infantry unless told), an opponent with an HQ and an
+	/// infantry; attacks from the overworld and waits for the pregame.</summary>
+	static Account Attack(int army, out Account me, UNITS unit = UNITS.INFANTRY)
 	{
 		Account opp = Server.Seed("opp", "Opp", 0, 40, 500, LAYOUT);
 		Account acc = Server.Seed("email3", "Me", 0, 10, 500);
 		CfgUnitDeployInfo deploy = CfgUnitDeployInfo.defaultInfo;
-		deploy.UnitCountSet(UNITS.INFANTRY, army);
+		deploy.UnitCountSet(unit, army);
 		acc.deployOff = deploy.JsonSerialize();
 		acc.shielded = true;
 		me = acc;
@@ -124,5 +124,70 @@ public class OffenseTests
 		Assert.True(DefenseLog.JsonDeserialize(opp.logs.Single()).isWin);
 		Assert.Equal(army - 1, Infantry(me.deployOff));
 		Assert.Equal("1", Engine.FindPath(ROOT + "mWndSummary/RP").GetComponent<tk2dTextMesh>().text);
+	}
+
+	/// <summary>An air strike dragged from the units panel onto the opponent's base flies its pass
+	/// over it, bombs it and is spent.</summary>
+	[Fact]
+	public void AnAirStrikeDraggedOntoTheBaseFliesOverItAndBombsIt()
+	{
+		Account me;
+		Attack(1, out me, UNITS.AIR_F15);
+		UnitHQ hq = Object.FindObjectOfType<UnitHQ>();
+		UnitAirStrike strike = Object.FindObjectOfType<RtsUnitFacade>().airStrikeF15;
+		Deploy(UNITS.AIR_F15, hq.position + new Vector3(10f, 0f, 10f));
+		Assert.True(strike.unitJet.gameObject.activeSelf);
+		Frames.Until(() => hq.hitPoints < 2000f, 15f, "bombs");
+		Frames.Until(() => !strike.unitJet.gameObject.activeSelf, 15f, "pass done");
+		Assert.False(strike.isTargetValid);
+		Assert.Equal("x0", Engine.FindPath(ROOT + "mPanelUnits/AIR_F15/mLblCount").GetComponent<tk2dTextMesh>().text);
+	}
+
+	/// <summary>Each unit type, made by the offense scene's factory a little beyond its range from an
+	/// HQ by the shore (inland, or out at sea for ships) and sent at it as a drawn path sends it (a jet
+	/// on its pass, the unarmed Chinook over it), gets there on its own surface or in the air and
+	/// hits it with its own weapon: its table damage by its rating against structures; shot down, it
+	/// leaves the field.</summary>
+	[Theory]
+	[InlineData(UNITS.TANK_BIONIX)] [InlineData(UNITS.TANK_LEOPARD)] [InlineData(UNITS.ARTILLERY_PRIMAS)]
+	[InlineData(UNITS.INFANTRY)] [InlineData(UNITS.ROCKET_SOLDIER)] [InlineData(UNITS.SNIPER)] [InlineData(UNITS.COMMANDO)]
+	[InlineData(UNITS.AIR_APACHE)] [InlineData(UNITS.AIR_CHINOOK)] [InlineData(UNITS.AIR_F15)] [InlineData(UNITS.AIR_F16)]
+	[InlineData(UNITS.SEA_DIVERS)] [InlineData(UNITS.SEA_FEARLESS)] [InlineData(UNITS.SEA_VICTORY)] [InlineData(UNITS.SEA_FRIGATE)]
+	[InlineData(UNITS.TANK_TERREX)] [InlineData(UNITS.ROCKET_ASTER)] [InlineData(UNITS.ROCKET_SPYDER)]
+	[InlineData(UNITS.ROCKET_HIMARS)] [InlineData(UNITS.ARTILLERY_PEGASUS)] [InlineData(UNITS.BUGGY)]
+	public void EveryUnitTypeReachesTheBaseAndHitsItWithItsOwnWeapon(UNITS type)
+	{
+		OverworldTests.LogIn(0, 5, 500);
+		GlobalDataGame.Instance.playerInfoOpponentCur = new PlayerGameInfo(new PlayerInfo(9, "Opp", 0, 5), 500);
+		Engine.LoadScene("SceneRTSGameOffense");
+		RtsUnitFacade facade = Object.FindObjectOfType<RtsUnitFacade>();
+		Vector3 hqPos = new Vector3(250f, 0f, 0f);
+		UnitStructure hq = facade.StructureCreate(STRUCTURES.HQ, 1, hqPos, Vector3.zero);
+		CfgUnitInfo info = GlobalDataGame.Instance.UnitInfoGet(type);
+		bool sea = type >= UNITS.SEA_DIVERS && type <= UNITS.SEA_FRIGATE;
+		Vector3 start = hqPos + new Vector3(sea ? info.mRange + 60f : -info.mRange - 60f, 0f, 0f);
+		UnitBase unit = facade.UnitCreate(type, 1, FACTION.OFFENSE, start);
+		Frames.Run(1);
+		UnitController ctl = unit.GetComponent<UnitController>();
+		Vector3[] path = { unit.position, hqPos };
+		if (unit is UnitNPCJet) ((UnitNPCJet)unit).Engage(hqPos);
+		else if (type == UNITS.AIR_CHINOOK) ctl.PathDrawnSet(path);
+		else
+		{
+			ctl.targetDrawnTo = hq;
+			ctl.PathDrawnToTarget(path);
+		}
+		Frames.Until(() => hq.hitPoints < 2000f || (unit.stateMoveCur == UnitBase.STATE_MOVE.IDLE && Vector3.Distance(unit.groundPos, hqPos) < 40f), 20f, "hit or arrival");
+
+		float[] ratings = { 0f, 0.9f, 1f, 1.1f };
+		Assert.Equal(2000f - info.AttrLvlGet(1).mDmgPerShot * ratings[(int)info.DamageRatingGet(UNIT_CATEGORY.STRUCTURE)], hq.hitPoints, 2);
+		Assert.True(Vector3.Distance(start, unit.position) > 20f, "moved");
+		bool air = unit.tag == "UNIT_AIR";
+		Assert.Equal(air, unit.position.y > 50f);
+		RaycastHit hit;
+		Assert.True(air || Physics.Raycast(unit.position + Vector3.up * 50f, Vector3.down, out hit, 100f, (1 << 4) | (1 << 8)) && hit.collider.gameObject.layer == (sea ? 4 : 8));
+		Kill(unit);
+		Frames.Until(() => unit == null, 3f, "shot down");
+		Assert.Empty(facade.unitsAll);
 	}
 }

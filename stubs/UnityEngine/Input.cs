@@ -54,10 +54,12 @@ namespace UnityEngine
 			sButton0 = button0Down;
 		}
 
-		/// <summary>The touches of the next frame, with their phases.</summary>
+		/// <summary>The touches of the next frame, with their phases; the mouse position follows the first,
+		/// as Unity simulates the mouse with touches.</summary>
 		public static void SetTouches(params Touch[] touches)
 		{
 			sTouches = touches == null ? new Touch[0] : (Touch[])touches.Clone();
+			if (sTouches.Length > 0) sMousePosition = sTouches[0].position;
 		}
 
 		public static void SetAxis(string name, float value) { sAxes[name] = value; }

@@ -182,7 +182,7 @@ namespace UnityEngine
 				if (prop.Name.StartsWith("/"))
 				{
 					Transform child = Child(go, prop.Name.Substring(1));
-					ApplyComponents(child.gameObject, (JObject)prop.Value, depth + 1);
+					ApplyComponents(child.gameObject, ChildDesc(prop.Value), depth + 1);
 					continue;
 				}
 				Type type = Engine.FindType(prop.Name);
@@ -195,6 +195,14 @@ namespace UnityEngine
 				ApplyValues(c, prop.Value as JObject, go, depth);
 			}
 			foreach (Component c in go.mComponents.ToArray()) FillPlaceholders(c, depth);
+		}
+
+		/// <summary>A "/Name" child's description: its object, or for a string "path" the description of
+		/// the prefab Resources/path, so the child is an instance of that prefab.</summary>
+		static JObject ChildDesc(JToken value)
+		{
+			if (value.Type != JTokenType.String) return (JObject)value;
+			return JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(Resources.root, (string)value + ".prefab.json")));
 		}
 
 		static bool ApplySetting(GameObject go, JProperty prop)
@@ -220,7 +228,7 @@ namespace UnityEngine
 				if (ApplySetting(owner, prop)) continue;
 				if (prop.Name.StartsWith("/"))
 				{
-					ApplyComponents(Child(owner, prop.Name.Substring(1)).gameObject, (JObject)prop.Value, depth + 1);
+					ApplyComponents(Child(owner, prop.Name.Substring(1)).gameObject, ChildDesc(prop.Value), depth + 1);
 					continue;
 				}
 				FieldInfo f = fields.Find(x => x.Name == prop.Name);
