@@ -16,7 +16,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
 		public bool mute;
 		public bool bypassEffects;
@@ -86,22 +85,6 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
-		/// <summary>As Unity: a "One shot audio" object that plays the clip and is destroyed after it.</summary>
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
-		{
-			if (clip == null) return;
-			GameObject go = new GameObject("One shot audio");
-			go.transform.position = position;
-			AudioSource source = go.AddComponent<AudioSource>();
-			source.clip = clip;
-			source.Play();
-			Destroy(go, clip.length);
-		}
 	}
 
-	public class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
-	}
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public float depth;
 		public int cullingMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
 		public TransparencySortMode transparencySortMode;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture;
@@ -40,24 +39,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> res = new List<Camera>();
-				foreach (GameObject go in Engine.AllGameObjects())
-				{
-					if (!go.activeInHierarchy) continue;
-					foreach (Component c in go.mComponents)
-					{
-						Camera cam = c as Camera;
-						if (cam != null && !cam.mDestroyed && cam.enabled) res.Add(cam);
-					}
-				}
-				return res.ToArray();
-			}
-		}
-
 		/// <summary>Unity 4's name for orthographic.</summary>
 		public bool isOrthoGraphic
 		{
@@ -75,9 +56,6 @@ namespace UnityEngine
 			}
 			set { mAspect = value; }
 		}
-
-		public float pixelWidth { get { return PixelRect().width; } }
-		public float pixelHeight { get { return PixelRect().height; } }
 
 		/// <summary>World to camera space, where the camera looks down -z. The camera's scale is
 		/// ignored, so camera-space distances are world distances.</summary>

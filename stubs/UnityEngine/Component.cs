@@ -53,6 +53,5 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return mEnabled && (object)mGameObject != null && mGameObject.activeInHierarchy; } }
 	}
 }

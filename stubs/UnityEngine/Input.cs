@@ -34,7 +34,6 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { return sTouches[index]; }
 
 		public static bool GetMouseButton(int button) { return button == 0 && sButton0; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && sDownFrame == Time.frameCount; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && sUpFrame == Time.frameCount; }
 
 		public static float GetAxis(string axisName)
@@ -69,9 +68,7 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 

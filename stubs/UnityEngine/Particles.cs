@@ -7,9 +7,6 @@ namespace UnityEngine
 	{
 		public float duration = 5f;
 		public float startLifetime = 5f;
-		public float startSize = 1f;
-		public float startSpeed = 5f;
-		public Color startColor = Color.white;
 		public bool loop = true;
 		public bool playOnAwake = true;
 		[NonSerialized] bool mPlaying;
@@ -23,10 +20,6 @@ namespace UnityEngine
 		{
 			get { return mPlaying && (loop || Time.time < mStart + duration + startLifetime); }
 		}
-
-		public bool isStopped { get { return !isPlaying && !mPaused; } }
-
-		public int particleCount { get { return 0; } }
 
 		public void Play(bool withChildren = true)
 		{
@@ -72,8 +65,6 @@ namespace UnityEngine
 				ps.mPaused = true;
 			}
 		}
-
-		public void Emit(int count) { }
 
 		ParticleSystem[] Systems(bool withChildren)
 		{

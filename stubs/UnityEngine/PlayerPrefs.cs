@@ -10,10 +10,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { sValues[key] = value; }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v; return sValues.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static void SetString(string key, string value) { sValues[key] = value; }
-		public static string GetString(string key, string defaultValue = "") { object v; return sValues.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
-		public static bool HasKey(string key) { return sValues.ContainsKey(key); }
 		public static void DeleteAll() { sValues.Clear(); }
-		public static void Save() { }
 	}
 }

@@ -11,9 +11,6 @@ namespace UnityEngine
 		Material[] mMaterials = new Material[0];
 		/// <summary>The copies this renderer made for material/materials.</summary>
 		[NonSerialized] List<Material> mOwned = new List<Material>();
-		public bool castShadows = true;
-		public bool receiveShadows = true;
-		public int sortingOrder;
 
 		public bool enabled
 		{
@@ -48,17 +45,6 @@ namespace UnityEngine
 			set { sharedMaterial = value; }
 		}
 
-		public Material[] materials
-		{
-			get
-			{
-				Material[] res = new Material[mMaterials.Length];
-				for (int i = 0; i < res.Length; i++) res[i] = Own(i);
-				return res;
-			}
-			set { sharedMaterials = value; }
-		}
-
 		/// <summary>From the MeshFilter's mesh; without one, an empty box at the position.</summary>
 		public Bounds bounds
 		{
@@ -87,34 +73,6 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
-
-	public class SkinnedMeshRenderer : Renderer { }
-
-	public class LineRenderer : Renderer
-	{
-		internal Vector3[] mPositions = new Vector3[0];
-		internal float mStartWidth = 1f, mEndWidth = 1f;
-		internal Color mStartColor = Color.white, mEndColor = Color.white;
-
-		public void SetVertexCount(int count) { Array.Resize(ref mPositions, Math.Max(0, count)); }
-
-		public void SetPosition(int index, Vector3 position)
-		{
-			if (index >= 0 && index < mPositions.Length) mPositions[index] = position;
-		}
-
-		public void SetWidth(float start, float end)
-		{
-			mStartWidth = start;
-			mEndWidth = end;
-		}
-
-		public void SetColors(Color start, Color end)
-		{
-			mStartColor = start;
-			mEndColor = end;
-		}
-	}
 
 	public class MeshFilter : Component
 	{
@@ -150,16 +108,8 @@ namespace UnityEngine
 		public Mesh() { }
 
 		public Vector3[] vertices { get { return Copy(mVertices); } set { mVertices = Copy(value); } }
-		public Vector3[] normals { get { return Copy(mNormals); } set { mNormals = Copy(value); } }
 		public Vector2[] uv { get { return Copy(mUv); } set { mUv = Copy(value); } }
-		public Vector2[] uv2 { get { return Copy(mUv2); } set { mUv2 = Copy(value); } }
 		public Color[] colors { get { return Copy(mColors); } set { mColors = Copy(value); } }
-
-		public Color32[] colors32
-		{
-			get { return Array.ConvertAll(mColors, c => (Color32)c); }
-			set { mColors = value == null ? new Color[0] : Array.ConvertAll(value, c => (Color)c); }
-		}
 
 		/// <summary>Setting the triangles recalculates the bounds, as in Unity.</summary>
 		public int[] triangles
@@ -171,8 +121,6 @@ namespace UnityEngine
 				RecalculateBounds();
 			}
 		}
-
-		public int vertexCount { get { return mVertices.Length; } }
 
 		public void RecalculateBounds()
 		{
@@ -266,16 +214,8 @@ namespace UnityEngine
 
 		public void SetFloat(string propertyName, float value) { mValues[propertyName] = value; }
 
-		public float GetFloat(string propertyName)
-		{
-			object v;
-			return mValues.TryGetValue(propertyName, out v) && v is float ? (float)v : 0f;
-		}
-
 		public void SetTexture(string propertyName, Texture texture) { mValues[propertyName] = texture; }
 		public void SetMatrix(string propertyName, Matrix4x4 matrix) { mValues[propertyName] = matrix; }
-		public void SetVector(string propertyName, Vector4 vector) { mValues[propertyName] = vector; }
-		public bool HasProperty(string propertyName) { return mValues.ContainsKey(propertyName); }
 
 		internal override Object CloneAsset()
 		{
@@ -313,12 +253,6 @@ namespace UnityEngine
 
 		public static void SetGlobalColor(string propertyName, Color color) { sGlobalColors[propertyName] = color; }
 
-		public static Color GetGlobalColor(string propertyName)
-		{
-			Color c;
-			return sGlobalColors.TryGetValue(propertyName, out c) ? c : new Color(0f, 0f, 0f, 0f);
-		}
-
 		public static void WarmupAllShaders() { }
 	}
 
@@ -326,7 +260,6 @@ namespace UnityEngine
 	{
 		internal int mWidth, mHeight;
 		public TextureWrapMode wrapMode;
-		public FilterMode filterMode = FilterMode.Bilinear;
 
 		protected Texture() { }
 
@@ -355,24 +288,6 @@ namespace UnityEngine
 			Allocate(width, height);
 		}
 
-		public static Texture2D whiteTexture
-		{
-			get
-			{
-				if (sWhite == null) sWhite = Filled(Color.white, "White");
-				return sWhite;
-			}
-		}
-
-		public static Texture2D blackTexture
-		{
-			get
-			{
-				if (sBlack == null) sBlack = Filled(Color.black, "Black");
-				return sBlack;
-			}
-		}
-
 		/// <summary>Coordinates outside the texture repeat or clamp by wrapMode.</summary>
 		public Color GetPixel(int x, int y)
 		{
@@ -386,19 +301,12 @@ namespace UnityEngine
 			if (i >= 0) mPixels[i] = Stored(color);
 		}
 
-		public Color[] GetPixels() { return Array.ConvertAll(mPixels, c => (Color)c); }
-
 		public void SetPixels(Color[] colors)
 		{
 			for (int i = 0; i < mPixels.Length && i < colors.Length; i++) mPixels[i] = Stored(colors[i]);
 		}
 
 		public Color32[] GetPixels32() { return (Color32[])mPixels.Clone(); }
-
-		public void SetPixels32(Color32[] colors)
-		{
-			for (int i = 0; i < mPixels.Length && i < colors.Length; i++) mPixels[i] = Stored(colors[i]);
-		}
 
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 
@@ -482,16 +390,11 @@ namespace UnityEngine
 			mHeight = height;
 		}
 
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) { return new RenderTexture(width, height, depthBuffer); }
-
-		public static void ReleaseTemporary(RenderTexture temp) { }
 	}
 
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public enum TextureWrapMode { Repeat, Clamp }
-
-	public enum FilterMode { Point, Bilinear, Trilinear }
 
 	public static class Graphics
 	{
@@ -514,12 +417,6 @@ namespace UnityEngine
 	{
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Texture texture;
-		public Rect pixelInset;
-	}
-
-	public class GUIText : GUIElement
-	{
-		public string text = string.Empty;
 	}
 
 	public static class Gizmos
@@ -529,7 +426,6 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}
 
@@ -586,15 +482,10 @@ namespace UnityEngine
 			set { mEnabled = value; }
 		}
 
-		public int lodCount { get { return mLods.Length; } }
-
 		public void SetLODs(LOD[] lods) { mLods = lods == null ? new LOD[0] : (LOD[])lods.Clone(); }
 
 		/// <summary>Unity 4's name for SetLODs.</summary>
 		public void SetLODS(LOD[] lods) { SetLODs(lods); }
-
-		/// <summary>The levels set, for the tests.</summary>
-		public LOD[] GetLODs() { return (LOD[])mLods.Clone(); }
 
 		/// <summary>The level given to ForceLOD; -1 when not forced.</summary>
 		public int forcedLOD { get { return mForced; } }
@@ -604,13 +495,6 @@ namespace UnityEngine
 		public void RecalculateBounds() { }
 	}
 
-	public class Light : Behaviour
-	{
-		public Color color = Color.white;
-		public float intensity = 1f;
-	}
-
 	public class ScriptableObject : Object { }
 
-	public class Font : Object { }
 }

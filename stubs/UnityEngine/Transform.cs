@@ -116,8 +116,6 @@ namespace UnityEngine
 
 		public int childCount { get { return mChildren.Count; } }
 
-		public Transform GetChild(int index) { return mChildren[index]; }
-
 		/// <summary>The child at a path of names joined by '/'.</summary>
 		public Transform Find(string name)
 		{
@@ -132,20 +130,12 @@ namespace UnityEngine
 			return cur;
 		}
 
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.mParent) if (t == parent) return true;
-			return false;
-		}
-
 		public IEnumerator GetEnumerator() { return new List<Transform>(mChildren).GetEnumerator(); }
 
 		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
-		public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 

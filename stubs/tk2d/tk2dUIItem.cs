@@ -13,8 +13,6 @@ public class tk2dUIItem : MonoBehaviour
 	public event System.Action<tk2dUIItem> OnUpUIItem;
 	public event System.Action<tk2dUIItem> OnClickUIItem;
 
-	public bool isPressed { get { return mIsPressed; } }
-
 	/// <summary>Whether a touch would reach the item: not destroyed, enabled and active.</summary>
 	bool CanTouch { get { return this != null && enabled && gameObject.activeInHierarchy; } }
 

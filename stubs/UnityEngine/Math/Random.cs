@@ -8,12 +8,6 @@ namespace UnityEngine
         static int s_Seed;
         static System.Random s_Rng = new System.Random(0);
 
-        public static int seed
-        {
-            get => s_Seed;
-            set { s_Seed = value; s_Rng = new System.Random(value); }
-        }
-
         // In [0,1], inclusive.
         public static float value => (float)(s_Rng.Next(0, 16777217) / 16777216.0);
 
@@ -28,15 +22,6 @@ namespace UnityEngine
                 return new Vector2(MathF.Cos(a) * r, MathF.Sin(a) * r);
             }
         }
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = value * 2f - 1f, a = value * 2f * MathF.PI, r = MathF.Sqrt(MathF.Max(0f, 1f - z * z));
-                return new Vector3(MathF.Cos(a) * r, MathF.Sin(a) * r, z);
-            }
-        }
-        public static Vector3 insideUnitSphere => onUnitSphere * MathF.Cbrt(value);
 
         public static Quaternion rotation
         {
@@ -47,6 +32,5 @@ namespace UnityEngine
                 return new Quaternion(s1 * MathF.Sin(a), s1 * MathF.Cos(a), s2 * MathF.Sin(b), s2 * MathF.Cos(b));
             }
         }
-        public static Quaternion rotationUniform => rotation;
     }
 }
