@@ -217,13 +217,13 @@ public class SceneSplashScreen : MonoBehaviour
     {
         mWndMsgBox.WndClose();
         // Reconnects only once the window has fully closed.
-        Action wndCLoseCb = ()=> 
-        {
-            StartCoroutine("ConnectionAttempt");
-        };
+        mWndMsgBox.mOnWndClosed -= OnMsgBoxClosed;
+        mWndMsgBox.mOnWndClosed += OnMsgBoxClosed;
+    }
 
-        mWndMsgBox.mOnWndClosed -= wndCLoseCb;
-        mWndMsgBox.mOnWndClosed += wndCLoseCb;
+    private void OnMsgBoxClosed()
+    {
+        StartCoroutine("ConnectionAttempt");
     }
 
     private void OnGameInfoLoadingDone()
