@@ -122,9 +122,10 @@ public class WndUnitUpgrade : WndModalTransitionBase<WndUnitUpgrade.BTN> {
 
 		BtnUpgradeUnit btn = mBtnUnits[(int)unit];
 		// The cost shown is the upgrade cost of level unitLvl + 1. For example, level 3 shows the
-		// cost of level 4.
-		UnitAttr attr = G.UnitAttrLvlGet(unit, unitLvl + 1);
-		int cost = attr.mUpgradeCost;
+		// cost of level 4; past the last level it is -1, as in CostRefresh.
+		bool isMaxed;
+		UnitAttr attr = G.UnitAttrLvlGet(unit, unitLvl + 1, out isMaxed);
+		int cost = !isMaxed ? attr.mUpgradeCost : -1;
 		LblCostSet(btn, cost);
 	}
 
@@ -133,8 +134,9 @@ public class WndUnitUpgrade : WndModalTransitionBase<WndUnitUpgrade.BTN> {
 		GlobalDataGame G = GlobalDataGame.Instance;
 
 		var btn = mBtnStructs[(int)curStruct];
-		var attr = G.StructureAttrLvlGet(curStruct, unitLvl + 1);
-		int cost = attr.mUpgradeCost;
+		bool isMaxed;
+		var attr = G.StructureAttrLvlGet(curStruct, unitLvl + 1, out isMaxed);
+		int cost = !isMaxed ? attr.mUpgradeCost : -1;
 		LblCostSet(btn, cost);
 	}
 

@@ -187,6 +187,14 @@ public class HomeBaseTests
 		Assert.Equal(1900, acc.vp);
 		Assert.Equal(2, CfgUpgradeProgress.JsonDeserialize(acc.upgInfo).UpgradeLvlCurGet(UNITS.INFANTRY));
 		Assert.True(Notice("Infantry Upgraded to Level 2"));
+		Assert.Equal("200", Text("mWndUnitUpgrade/INFANTRY/mLblCost"));
+
+		// At the last level the button reads "Max", as when the window opens.
+		Frames.RunSeconds(1.1f);
+		Tap("mWndUnitUpgrade/INFANTRY/mBtnUnit");
+		Tap("mWndUnitUpgrade/mUpgradeInfo/UPGRADE");
+		Assert.Equal(3, CfgUpgradeProgress.JsonDeserialize(acc.upgInfo).UpgradeLvlCurGet(UNITS.INFANTRY));
+		Assert.Equal("Max", Text("mWndUnitUpgrade/INFANTRY/mLblCost"));
 
 		Tap("mBtnUpgradeReset");
 		Assert.Equal(1, CfgUpgradeProgress.JsonDeserialize(acc.upgInfo).UpgradeLvlCurGet(UNITS.INFANTRY));
