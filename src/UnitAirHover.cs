@@ -4,6 +4,8 @@ public abstract class UnitAirHover : UnitAir
 {
 	/****************************************************PRIVATE/PROTECTED**********************************************************/
 	[SerializeField] 	private Transform	mBodyMain;
+	[SerializeField] private ParticleSystem 	mParticleOnDestroyed;
+	[SerializeField] private ParticleSystem 	mParticleSmoke;
 	
 	private Tween		mTween;
 
@@ -54,5 +56,21 @@ public abstract class UnitAirHover : UnitAir
         // holding.
         pos.y += (-1f + mTween.curRatio * 2f) * 0.25f;
 		mBodyMain.position = pos;
+	}
+	
+	protected override void OnDeathEnter()
+	{
+		base.OnDeathEnter();
+		
+		Quaternion rotation = Quaternion.Euler(270f, 0f, 0f);
+		ParticleSystem psDestroy = (ParticleSystem)Instantiate(mParticleOnDestroyed, transform.position, rotation);
+		ParticleSystem psSmoke = (ParticleSystem)Instantiate(mParticleSmoke, transform.position, rotation);
+		
+		// Smoke lives for its duration plus particle lifetime so the last particles fade before
+		// removal.
+		Destroy(psDestroy.gameObject, psDestroy.duration);
+		Destroy(psSmoke.gameObject, psSmoke.duration + psSmoke.startLifetime);
+		
+		RTSObjDestroy(false);
 	}
 }

@@ -5,8 +5,6 @@ public class UnitApache : UnitAirHover
 	/****************************************************PRIVATE/PROTECTED**********************************************************/
 	[SerializeField] private Transform			mRotorMain;
 	[SerializeField] private Transform			mRotorTail;
-	[SerializeField] private ParticleSystem 	mParticleOnDestroyed;
-	[SerializeField] private ParticleSystem 	mParticleSmoke;
 
 
 	private Shooter								mShooter;
@@ -67,21 +65,5 @@ public class UnitApache : UnitAirHover
 		}
 
 		return result;
-	}
-	
-	protected override void OnDeathEnter()
-	{
-		base.OnDeathEnter();
-		
-		Quaternion rotation = Quaternion.Euler(270f, 0f, 0f);
-		ParticleSystem psDestroy = (ParticleSystem)Instantiate(mParticleOnDestroyed, transform.position, rotation);
-		ParticleSystem psSmoke = (ParticleSystem)Instantiate(mParticleSmoke, transform.position, rotation);
-		
-		// Smoke lives for its duration plus particle lifetime so the last particles fade before
-		// removal.
-		Destroy(psDestroy.gameObject, psDestroy.duration);
-		Destroy(psSmoke.gameObject, psSmoke.duration + psSmoke.startLifetime);
-		
-		RTSObjDestroy(false);
 	}
 }

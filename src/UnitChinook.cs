@@ -5,9 +5,6 @@ public class UnitChinook : UnitAirHover
 	/****************************************************PRIVATE/PROTECTED**********************************************************/
 	[SerializeField] private Transform			mRotorMain;
 	[SerializeField] private Transform			mRotorTail;
-
-	[SerializeField] private ParticleSystem 	mParticleOnDestroyed;
-	[SerializeField] private ParticleSystem 	mParticleSmoke;
 	
 	/**********************************UNITY EVENTS/FUNCTIONS********************************************************/
 	protected override void Awake()
@@ -31,19 +28,5 @@ public class UnitChinook : UnitAirHover
 		//Spin the rotors
 		mRotorMain.Rotate(Vector3.forward, 20f);
 		mRotorTail.Rotate(Vector3.forward, 20f);
-	}
-	
-	protected override void OnDeathEnter()
-	{
-		base.OnDeathEnter();
-		
-		Quaternion rotation = Quaternion.Euler(270f, 0f, 0f);
-		ParticleSystem psDestroy = (ParticleSystem)Instantiate(mParticleOnDestroyed, transform.position, rotation);
-		ParticleSystem psSmoke = (ParticleSystem)Instantiate(mParticleSmoke, transform.position, rotation);
-		
-		Destroy(psDestroy.gameObject, psDestroy.duration);
-		Destroy(psSmoke.gameObject, psSmoke.duration + psSmoke.startLifetime);
-		
-		RTSObjDestroy(false);
 	}
 }
