@@ -15,17 +15,7 @@ public class ComponentTests
 	}
 
 	/// <summary>Sets a serialized field as the scene would have saved it.</summary>
-	static void Set(object obj, string field, object value)
-	{
-		for (Type t = obj.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f == null) continue;
-			f.SetValue(obj, value);
-			return;
-		}
-		throw new ArgumentException(field);
-	}
+	static void Set(object obj, string field, object value) { BattleScene.Set(obj, field, value); }
 
 	/// <summary>An inactive object, so that fields can be set before it wakes.</summary>
 	static GameObject Inactive(string name, Vector3 pos)
