@@ -15,22 +15,8 @@ namespace UnityEngine
 			Engine.sOnReset += () => sLoaded.Clear();
 		}
 
-		/// <summary>The folder that holds the game's Resources: beside the program, or the nearest
-		/// Resources folder above the working directory.</summary>
-		public static string root
-		{
-			get
-			{
-				string beside = Path.Combine(AppContext.BaseDirectory, "Resources");
-				if (Directory.Exists(beside)) return beside;
-				for (DirectoryInfo d = new DirectoryInfo(Directory.GetCurrentDirectory()); d != null; d = d.Parent)
-				{
-					string cand = Path.Combine(d.FullName, "Resources");
-					if (Directory.Exists(cand)) return cand;
-				}
-				return beside;
-			}
-		}
+		/// <summary>The folder that holds the game's Resources, copied beside the program by the build.</summary>
+		public static readonly string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		public static Object Load(string path)
 		{
