@@ -73,6 +73,23 @@ namespace GameServer
 			return acc;
 		}
 
+		/// <summary>Every account, for the host to keep between starts.</summary>
+		public static List<Account> Accounts()
+		{
+			return new List<Account>(sAccounts.Values);
+		}
+
+		/// <summary>Puts back the accounts that the host kept, offline; new ids follow theirs.</summary>
+		public static void Restore(IEnumerable<Account> accounts)
+		{
+			foreach (Account acc in accounts)
+			{
+				acc.online = false;
+				sAccounts[acc.signInId] = acc;
+				sNextAccId = Math.Max(sNextAccId, acc.accId + 1);
+			}
+		}
+
 		/// <summary>Drops the connections logged in as the sign-in id (all connections for null):
 		/// their clients get CONNECTION_LOST.</summary>
 		public static void ConnectionDrop(string signInId = null)

@@ -123,21 +123,35 @@ namespace UnityEngine
 			return res;
 		}
 
-		/// <summary>The GameObject at a path of names joined by '/', from a root.</summary>
+		/// <summary>The GameObject at a path of names joined by '/', from a root; "Name#n" is the n-th
+		/// (from 1) of same-named siblings.</summary>
 		public static GameObject FindPath(string path)
 		{
-			string[] parts = path.Trim('/').Split(new char[] { '/' }, 2);
-			foreach (GameObject root in Roots())
+			List<Transform> level = Roots().ConvertAll(go => go.mTransform);
+			Transform cur = null;
+			foreach (string part in path.Trim('/').Split('/'))
 			{
-				if (root.name != parts[0]) continue;
-				if (parts.Length == 1) return root;
-				Transform t = root.mTransform.Find(parts[1]);
-				if (t != null) return t.gameObject;
+				int hash = part.LastIndexOf('#'), n;
+				string name = part;
+				if (hash > 0 && int.TryParse(part.Substring(hash + 1), out n)) name = part.Substring(0, hash);
+				else n = 1;
+				cur = level.Find(t => t.name == name && --n == 0);
+				if (cur == null) return null;
+				level = cur.mChildren;
 			}
-			return null;
+			return cur.gameObject;
 		}
 
-		public static string PathOf(GameObject go) { return Transform.PathOf(go.mTransform); }
+		/// <summary>The path of the GameObject as FindPath reads it.</summary>
+		public static string PathOf(GameObject go)
+		{
+			Transform t = go.mTransform;
+			List<Transform> siblings = t.mParent == null ? Roots().ConvertAll(r => r.mTransform) : t.mParent.mChildren;
+			int n = 0;
+			foreach (Transform s in siblings) { if (s.name == t.name) n++; if (s == t) break; }
+			string name = n > 1 ? t.name + "#" + n : t.name;
+			return t.mParent == null ? name : PathOf(t.mParent.gameObject) + "/" + name;
+		}
 
 		internal static IEnumerable<GameObject> AllGameObjects()
 		{

@@ -53,12 +53,13 @@ namespace UnityEngine
 			sButton0 = button0Down;
 		}
 
-		/// <summary>The touches of the next frame, with their phases; the mouse position follows the first,
-		/// as Unity simulates the mouse with touches.</summary>
+		/// <summary>The touches of the next frame, with their phases; the mouse position and button 0
+		/// follow the first, as Unity simulates the mouse with touches.</summary>
 		public static void SetTouches(params Touch[] touches)
 		{
 			sTouches = touches == null ? new Touch[0] : (Touch[])touches.Clone();
-			if (sTouches.Length > 0) sMousePosition = sTouches[0].position;
+			bool down = sTouches.Length > 0 && sTouches[0].phase != TouchPhase.Ended && sTouches[0].phase != TouchPhase.Canceled;
+			SetMouse(sTouches.Length > 0 ? (Vector3)sTouches[0].position : sMousePosition, down);
 		}
 
 		public static void SetAxis(string name, float value) { sAxes[name] = value; }

@@ -181,11 +181,6 @@ namespace UnityEngine
 			Vector3 dir = worldPosition - position;
 			if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir, worldUp);
 		}
-
-		internal static string PathOf(Transform t)
-		{
-			return t.mParent == null ? t.name : PathOf(t.mParent) + "/" + t.name;
-		}
 	}
 
 	public enum Space { World, Self }

@@ -13,15 +13,16 @@ public class tk2dUIItem : MonoBehaviour
 	public event System.Action<tk2dUIItem> OnUpUIItem;
 	public event System.Action<tk2dUIItem> OnClickUIItem;
 
-	/// <summary>Whether a touch would reach the item: not destroyed, enabled and active.</summary>
-	bool CanTouch { get { return this != null && enabled && gameObject.activeInHierarchy; } }
+	/// <summary>Whether a touch would reach the item: not destroyed, enabled, active and its collider,
+	/// where it has one, enabled.</summary>
+	public bool canTouch { get { return this != null && enabled && gameObject.activeInHierarchy && (collider == null || collider.enabled); } }
 
 	/// <summary>Touch down: becomes the manager's pressed item, raises the manager's OnAnyPress, then
 	/// OnDown and OnDownUIItem. Returns whether the item was pressed (not when it is disabled,
 	/// inactive, already pressed or the manager is disabled).</summary>
 	public bool Press()
 	{
-		if (mIsPressed || !CanTouch) return false;
+		if (mIsPressed || !canTouch) return false;
 		tk2dUIManager manager = tk2dUIManager.Instance;
 		if (!manager.acceptsInput) return false;
 		mIsPressed = true;
@@ -40,7 +41,7 @@ public class tk2dUIItem : MonoBehaviour
 		mIsPressed = false;
 		if (OnUp != null) OnUp();
 		if (OnUpUIItem != null) OnUpUIItem(this);
-		if (CanTouch)
+		if (canTouch)
 		{
 			if (OnClick != null) OnClick();
 			if (OnClickUIItem != null) OnClickUIItem(this);

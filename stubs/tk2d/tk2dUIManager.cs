@@ -1,6 +1,6 @@
-// Stand-in for 2D Toolkit tk2dUIManager: the one manager of the UI's touches, with the item pressed
-// now and the UI camera. The host presses items (tk2dUIItem.Press); a disabled manager lets no press
-// through.
+// Stand-in for 2D Toolkit tk2dUIManager: the one manager of the UI's touches for every scene, with
+// the item pressed now and the UI camera. The host presses items (tk2dUIItem.Press); a finger that
+// lands on no item is a press too. A disabled manager lets no press through.
 using UnityEngine;
 
 public class tk2dUIManager : MonoBehaviour
@@ -36,9 +36,19 @@ public class tk2dUIManager : MonoBehaviour
 
 	internal bool acceptsInput { get { return enabled && gameObject.activeInHierarchy; } }
 
+	[System.NonSerialized] int mTouchCountPrev;
+
 	void Awake()
 	{
 		if (sInstance == null) sInstance = this;
+		if (sInstance == this) DontDestroyOnLoad(gameObject);
+	}
+
+	/// <summary>A first finger down with no item pressed is a press on no item.</summary>
+	void Update()
+	{
+		if (Input.touchCount > 0 && mTouchCountPrev == 0 && mPressedUIItem == null && OnAnyPress != null) OnAnyPress();
+		mTouchCountPrev = Input.touchCount;
 	}
 
 	internal void ItemPressed(tk2dUIItem item)
