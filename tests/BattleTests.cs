@@ -63,4 +63,18 @@ public class BattleTests
 		}, 90f, "destination");
 		Assert.True(zAtWall > 250f, "passed the wall at z " + zAtWall);
 	}
+
+	[Fact]
+	public void UnitOrderedToAPointComesToRestThereAndStays()
+	{
+		UnitBase unit = mFacade.UnitCreate(UNITS.TANK_LEOPARD, 1, FACTION.OFFENSE, new Vector3(-300f, 0f, -100f));
+		Vector3 dest = new Vector3(-100f, 0f, -100f);
+		Frames.Run(1);
+		unit.MoveTo(dest);
+		Frames.Run(2);
+		Frames.Until(() => unit.stateMoveCur == UnitBase.STATE_MOVE.IDLE, 30f, "arrival");
+		Frames.RunSeconds(5f);
+		Assert.True(Vector3.Distance(unit.position, dest) < 10f, "rests at " + unit.position);
+		Assert.Equal(0f, unit.agentSteer.speedCur, 2);
+	}
 }
