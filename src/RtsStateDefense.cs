@@ -93,12 +93,14 @@ public class RtsStateDefense
 	}
 
 	/// <summary>
-	/// Keeps the info panel offsetY below target (a UI object) for as long as the HQ stays selected.
+	/// Keeps the info panel offsetY below target (a UI object) for as long as the HQ stays selected,
+	/// with no remove button: the HQ cannot be stored.
 	/// </summary>
 	public void PanelInfoHqSetup(Transform target, float offsetY)
 	{
 		mPanelUnitInfo.TargetSet(null);
 		mPanelUnitInfo.gameObject.SetActive(true);
+		mPanelUnitInfo.btnRemove.gameObject.SetActive(false);
 		mPanelAnchor = target;
 		mPanelAnchorOffsetY = offsetY;
 	}
@@ -106,6 +108,9 @@ public class RtsStateDefense
 	// private functions
 	private void PanelsSet(Transform target, bool showStance)
 	{
+		// Leaving the HQ's panel gives the remove button back.
+		if(mPanelAnchor != null)
+			mPanelUnitInfo.btnRemove.gameObject.SetActive(true);
 		mPanelAnchor = null;
 		mPanelUnitInfo.TargetSet(target);
 		mPanelStance.TargetSet(showStance ? target : null);

@@ -17,15 +17,15 @@ public class HomeBaseTests
 		WndModal.ModalListClear();
 	}
 
-	/// <summary>The account of the web sign-in id: 2 infantry (as the default layout places) and the
-	/// HQ trained, all at level 1.</summary>
-	static Account Seed(int vp = 2000, int exp = 0, int infantryDef = 2)
+	/// <summary>The account of the web sign-in id as a first start leaves it: 2 infantry trained (as
+	/// the default layout places), all at level 1; or infantryDef and gunDef for defense.</summary>
+	static Account Seed(int vp = 2000, int exp = 0, int infantryDef = 2, int gunDef = 0)
 	{
 		Account acc = Server.Seed("email3", "Me", exp, 10, vp);
 		CfgUnitDeployInfo deploy = CfgUnitDeployInfo.defaultInfo;
-		deploy.StructureCountSet(STRUCTURES.HQ, 1);
 		acc.deployOff = deploy.JsonSerialize();
 		deploy.UnitCountSet(UNITS.INFANTRY, infantryDef);
+		deploy.StructureCountSet(STRUCTURES.MACHINE_GUN, gunDef);
 		acc.deployDef = deploy.JsonSerialize();
 		acc.upgInfo = CfgUpgradeProgress.defaultProgress.JsonSerialize();
 		return acc;
@@ -101,8 +101,9 @@ public class HomeBaseTests
 	[Fact]
 	public void SavedLayoutLoadsIntoUnitsAndStructuresWithTheirStance()
 	{
-		Account acc = Seed(infantryDef: 3);
-		acc.layout = "{'terrainId':0,'structs':[{'mType':'HQ','mPos':{'x':50,'y':0,'z':50},'mRot':{'x':0,'y':90,'z':0}}],"
+		Account acc = Seed(infantryDef: 3, gunDef: 1);
+		acc.layout = "{'terrainId':0,'structs':[{'mType':'HQ','mPos':{'x':50,'y':0,'z':50},'mRot':{'x':0,'y':90,'z':0}},"
+			+ "{'mType':'MACHINE_GUN','mPos':{'x':-100,'y':0,'z':100},'mRot':{'x':0,'y':0,'z':0}}],"
 			+ "'units':[{'type':'INFANTRY','pos':{'x':-100,'y':0,'z':0},'rot':{'x':0,'y':0,'z':0},'mStance':'HOLD'}]}";
 		Base();
 
@@ -114,7 +115,7 @@ public class HomeBaseTests
 		Assert.Equal(90f, hq.transform.eulerAngles.y, 1);
 		// 3 trained, 1 placed
 		Assert.Equal("x2", Text("mPanelUnits/INFANTRY/mLblCount"));
-		Assert.Equal("x0", Text("mPanelUnits/HQ/mLblCount"));
+		Assert.Equal("x0", Text("mPanelUnits/MACHINE_GUN/mLblCount"));
 	}
 
 	[Fact]
@@ -215,7 +216,9 @@ public class HomeBaseTests
 		Tap("mWndUnitTrainingDef/CLOSE");
 		Frames.RunSeconds(1.1f);
 
+		// the selected HQ offers its info but cannot be stored
 		TapWorld(Vector3.zero);
+		Assert.False(Find("mPanelUnitInfo/mBtnRemove").activeSelf);
 		Tap("mPanelUnitInfo/mBtnInfo");
 		Assert.Equal("Health: 2000^c0f0f +600", Text("mWndHQInfo/HP"));
 		Assert.StartsWith("Attack Force capacity: 20", Text("mWndHQInfo/CAPACITY_OFF"));
