@@ -154,26 +154,47 @@ public class HomeBaseTests
 	[Fact]
 	public void TrainingSpendsVpAndSavesTheArmyUnlessVpOrSpaceIsShort()
 	{
-		Account acc = Seed(vp: 200, infantryDef: 19);
+		// level 3, where the Bionix unlocks
+		Account acc = Seed(vp: 200, exp: 300, infantryDef: 19);
 		Base();
 
 		Tap("mBtnTrainingDef");
-		Tap("mWndUnitTrainingDef/INFANTRY/mBtnUnit");
+		Tap("mWndUnitTrainingDef/INFANTRY/mUnlocked/mBtnUnit");
 		Assert.Equal(175, acc.vp);
 		Assert.Equal(20, Deploy(acc.deployDef).UnitCountGet(UNITS.INFANTRY));
 		Assert.Equal("Capacity: 20/20", Text("mWndUnitTrainingDef/mLblCapacity"));
-		Tap("mWndUnitTrainingDef/INFANTRY/mBtnUnit");
+		Tap("mWndUnitTrainingDef/INFANTRY/mUnlocked/mBtnUnit");
 		Assert.True(Notice("Not enough unit space!"));
 		Assert.Equal(175, acc.vp);
 
 		Tap("mBtnTrainingOff");
-		Tap("mWndUnitTrainingOff/TANK_BIONIX/mBtnUnit");
+		Tap("mWndUnitTrainingOff/TANK_BIONIX/mUnlocked/mBtnUnit");
 		Assert.Equal(25, acc.vp);
 		Assert.Equal(1, Deploy(acc.deployOff).UnitCountGet(UNITS.TANK_BIONIX));
-		Tap("mWndUnitTrainingOff/TANK_BIONIX/mBtnUnit");
+		Tap("mWndUnitTrainingOff/TANK_BIONIX/mUnlocked/mBtnUnit");
 		Assert.True(Notice("Not enough Victory Points!"));
 		Assert.Equal(1, Deploy(acc.deployOff).UnitCountGet(UNITS.TANK_BIONIX));
 		Assert.Equal(25, acc.vp);
+	}
+
+	[Fact]
+	public void AFirstStartOffersNoHqToTrainOrPlaceAndALockedUnitCannotBeTrained()
+	{
+		Account acc = Seed();
+		Base();
+		Assert.Null(Engine.FindPath(ROOT + "mPanelUnits/HQ"));
+		Assert.DoesNotContain(Find("mPanelUnits").GetComponentsInChildren<tk2dTextMesh>(), l => l.text.StartsWith("x-"));
+
+		Tap("mBtnTrainingDef");
+		Assert.Null(Engine.FindPath(ROOT + "mWndUnitTrainingDef/HQ"));
+		Assert.Equal("25", Text("mWndUnitTrainingDef/INFANTRY/mUnlocked/mLblCost"));
+		// the Leopard unlocks at level 8: its unlock level shows instead of its cost and add button
+		Assert.True(Find("mWndUnitTrainingDef/TANK_LEOPARD/mLocked/mLblUnlock").activeInHierarchy);
+		Assert.Equal("Unlock at \nLevel 8", Text("mWndUnitTrainingDef/TANK_LEOPARD/mLocked/mLblUnlock"));
+		Assert.False(Find("mWndUnitTrainingDef/TANK_LEOPARD/mUnlocked/mBtnUnit").GetComponent<tk2dUIItem>().Tap());
+		Frames.Run(2);
+		Assert.Equal(2000, acc.vp);
+		Assert.Equal(0, Deploy(acc.deployDef).UnitCountGet(UNITS.TANK_LEOPARD));
 	}
 
 	[Fact]
@@ -183,19 +204,19 @@ public class HomeBaseTests
 		Base();
 
 		Tap("mBtnUpgrading");
-		Tap("mWndUnitUpgrade/INFANTRY/mBtnUnit");
+		Tap("mWndUnitUpgrade/INFANTRY/mUnlocked/mBtnUnit");
 		Tap("mWndUnitUpgrade/mUpgradeInfo/UPGRADE");
 		Assert.Equal(1900, acc.vp);
 		Assert.Equal(2, CfgUpgradeProgress.JsonDeserialize(acc.upgInfo).UpgradeLvlCurGet(UNITS.INFANTRY));
 		Assert.True(Notice("Infantry Upgraded to Level 2"));
-		Assert.Equal("200", Text("mWndUnitUpgrade/INFANTRY/mLblCost"));
+		Assert.Equal("200", Text("mWndUnitUpgrade/INFANTRY/mUnlocked/mLblCost"));
 
 		// At the last level the button reads "Max", as when the window opens.
 		Frames.RunSeconds(1.1f);
-		Tap("mWndUnitUpgrade/INFANTRY/mBtnUnit");
+		Tap("mWndUnitUpgrade/INFANTRY/mUnlocked/mBtnUnit");
 		Tap("mWndUnitUpgrade/mUpgradeInfo/UPGRADE");
 		Assert.Equal(3, CfgUpgradeProgress.JsonDeserialize(acc.upgInfo).UpgradeLvlCurGet(UNITS.INFANTRY));
-		Assert.Equal("Max", Text("mWndUnitUpgrade/INFANTRY/mLblCost"));
+		Assert.Equal("Max", Text("mWndUnitUpgrade/INFANTRY/mUnlocked/mLblCost"));
 
 		Tap("mBtnUpgradeReset");
 		Assert.Equal(1, CfgUpgradeProgress.JsonDeserialize(acc.upgInfo).UpgradeLvlCurGet(UNITS.INFANTRY));

@@ -94,7 +94,7 @@ public class TutorialTests
 		Tap(R + "mPanelUnitInfo/mBtnRotR");
 		Tap(R + "mBtnTrainDef");
 		Frames.RunSeconds(1.2f);
-		Tap(R + "mWndTrainingDef/INFANTRY/mBtnUnit");
+		Tap(R + "mWndTrainingDef/INFANTRY/mUnlocked/mBtnUnit");
 		Frames.RunSeconds(1.2f);
 		Frames.RunSeconds(2.5f);
 		Vector3 spot = hq.position + new Vector3(90, 0, -20);
@@ -147,7 +147,7 @@ public class TutorialTests
 		Frames.Run(3);
 		Tap(R + "mBtnTrainOff");
 		Frames.RunSeconds(1.2f);
-		Tap(R + "mWndTrainingOff/INFANTRY/mBtnUnit");
+		Tap(R + "mWndTrainingOff/INFANTRY/mUnlocked/mBtnUnit");
 		Frames.RunSeconds(1.2f);
 		Deploy(R + "mPanelUnit/INFANTRY", new Vector3(300, 0, 0));
 		Frames.RunSeconds(1f);
@@ -172,7 +172,7 @@ public class TutorialTests
 		Frames.RunSeconds(1.5f);
 		Tap(R + "mBtnTrainOff");
 		Frames.RunSeconds(1.2f);
-		for (int i = 0; i < 3; i++) Tap(R + "mWndTrainingOff/INFANTRY/mBtnUnit");
+		for (int i = 0; i < 3; i++) Tap(R + "mWndTrainingOff/INFANTRY/mUnlocked/mBtnUnit");
 		Frames.RunSeconds(1.2f);
 		Vector3[] spots = { new Vector3(300, 0, -100), new Vector3(330, 0, -50), new Vector3(270, 0, -50) };
 		foreach (Vector3 spot in spots) Deploy(R + "mPanelUnit/INFANTRY", spot);
