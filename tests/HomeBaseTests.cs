@@ -17,15 +17,15 @@ public class HomeBaseTests
 		WndModal.ModalListClear();
 	}
 
-	/// <summary>The account of the web sign-in id: 2 infantry (as the default layout places) and the
-	/// HQ trained, all at level 1.</summary>
-	static Account Seed(int vp = 2000, int exp = 0, int infantryDef = 2)
+	/// <summary>The account of the web sign-in id as a first start leaves it: 2 infantry trained (as
+	/// the default layout places), all at level 1; or infantryDef and gunDef for defense.</summary>
+	static Account Seed(int vp = 2000, int exp = 0, int infantryDef = 2, int gunDef = 0)
 	{
 		Account acc = Server.Seed("email3", "Me", exp, 10, vp);
 		CfgUnitDeployInfo deploy = CfgUnitDeployInfo.defaultInfo;
-		deploy.StructureCountSet(STRUCTURES.HQ, 1);
 		acc.deployOff = deploy.JsonSerialize();
 		deploy.UnitCountSet(UNITS.INFANTRY, infantryDef);
+		deploy.StructureCountSet(STRUCTURES.MACHINE_GUN, gunDef);
 		acc.deployDef = deploy.JsonSerialize();
 		acc.upgInfo = CfgUpgradeProgress.defaultProgress.JsonSerialize();
 		return acc;
@@ -101,8 +101,9 @@ public class HomeBaseTests
 	[Fact]
 	public void SavedLayoutLoadsIntoUnitsAndStructuresWithTheirStance()
 	{
-		Account acc = Seed(infantryDef: 3);
-		acc.layout = "{'terrainId':0,'structs':[{'mType':'HQ','mPos':{'x':50,'y':0,'z':50},'mRot':{'x':0,'y':90,'z':0}}],"
+		Account acc = Seed(infantryDef: 3, gunDef: 1);
+		acc.layout = "{'terrainId':0,'structs':[{'mType':'HQ','mPos':{'x':50,'y':0,'z':50},'mRot':{'x':0,'y':90,'z':0}},"
+			+ "{'mType':'MACHINE_GUN','mPos':{'x':-100,'y':0,'z':100},'mRot':{'x':0,'y':0,'z':0}}],"
 			+ "'units':[{'type':'INFANTRY','pos':{'x':-100,'y':0,'z':0},'rot':{'x':0,'y':0,'z':0},'mStance':'HOLD'}]}";
 		Base();
 
@@ -114,7 +115,7 @@ public class HomeBaseTests
 		Assert.Equal(90f, hq.transform.eulerAngles.y, 1);
 		// 3 trained, 1 placed
 		Assert.Equal("x2", Text("mPanelUnits/INFANTRY/mLblCount"));
-		Assert.Equal("x0", Text("mPanelUnits/HQ/mLblCount"));
+		Assert.Equal("x0", Text("mPanelUnits/MACHINE_GUN/mLblCount"));
 	}
 
 	[Fact]
@@ -153,26 +154,47 @@ public class HomeBaseTests
 	[Fact]
 	public void TrainingSpendsVpAndSavesTheArmyUnlessVpOrSpaceIsShort()
 	{
-		Account acc = Seed(vp: 200, infantryDef: 19);
+		// level 3, where the Bionix unlocks
+		Account acc = Seed(vp: 200, exp: 300, infantryDef: 19);
 		Base();
 
 		Tap("mBtnTrainingDef");
-		Tap("mWndUnitTrainingDef/INFANTRY/mBtnUnit");
+		Tap("mWndUnitTrainingDef/INFANTRY/mUnlocked/mBtnUnit");
 		Assert.Equal(175, acc.vp);
 		Assert.Equal(20, Deploy(acc.deployDef).UnitCountGet(UNITS.INFANTRY));
 		Assert.Equal("Capacity: 20/20", Text("mWndUnitTrainingDef/mLblCapacity"));
-		Tap("mWndUnitTrainingDef/INFANTRY/mBtnUnit");
+		Tap("mWndUnitTrainingDef/INFANTRY/mUnlocked/mBtnUnit");
 		Assert.True(Notice("Not enough unit space!"));
 		Assert.Equal(175, acc.vp);
 
 		Tap("mBtnTrainingOff");
-		Tap("mWndUnitTrainingOff/TANK_BIONIX/mBtnUnit");
+		Tap("mWndUnitTrainingOff/TANK_BIONIX/mUnlocked/mBtnUnit");
 		Assert.Equal(25, acc.vp);
 		Assert.Equal(1, Deploy(acc.deployOff).UnitCountGet(UNITS.TANK_BIONIX));
-		Tap("mWndUnitTrainingOff/TANK_BIONIX/mBtnUnit");
+		Tap("mWndUnitTrainingOff/TANK_BIONIX/mUnlocked/mBtnUnit");
 		Assert.True(Notice("Not enough Victory Points!"));
 		Assert.Equal(1, Deploy(acc.deployOff).UnitCountGet(UNITS.TANK_BIONIX));
 		Assert.Equal(25, acc.vp);
+	}
+
+	[Fact]
+	public void AFirstStartOffersNoHqToTrainOrPlaceAndALockedUnitCannotBeTrained()
+	{
+		Account acc = Seed();
+		Base();
+		Assert.Null(Engine.FindPath(ROOT + "mPanelUnits/HQ"));
+		Assert.DoesNotContain(Find("mPanelUnits").GetComponentsInChildren<tk2dTextMesh>(), l => l.text.StartsWith("x-"));
+
+		Tap("mBtnTrainingDef");
+		Assert.Null(Engine.FindPath(ROOT + "mWndUnitTrainingDef/HQ"));
+		Assert.Equal("25", Text("mWndUnitTrainingDef/INFANTRY/mUnlocked/mLblCost"));
+		// the Leopard unlocks at level 8: its unlock level shows instead of its cost and add button
+		Assert.True(Find("mWndUnitTrainingDef/TANK_LEOPARD/mLocked/mLblUnlock").activeInHierarchy);
+		Assert.Equal("Unlock at \nLevel 8", Text("mWndUnitTrainingDef/TANK_LEOPARD/mLocked/mLblUnlock"));
+		Assert.False(Find("mWndUnitTrainingDef/TANK_LEOPARD/mUnlocked/mBtnUnit").GetComponent<tk2dUIItem>().Tap());
+		Frames.Run(2);
+		Assert.Equal(2000, acc.vp);
+		Assert.Equal(0, Deploy(acc.deployDef).UnitCountGet(UNITS.TANK_LEOPARD));
 	}
 
 	[Fact]
@@ -182,19 +204,19 @@ public class HomeBaseTests
 		Base();
 
 		Tap("mBtnUpgrading");
-		Tap("mWndUnitUpgrade/INFANTRY/mBtnUnit");
+		Tap("mWndUnitUpgrade/INFANTRY/mUnlocked/mBtnUnit");
 		Tap("mWndUnitUpgrade/mUpgradeInfo/UPGRADE");
 		Assert.Equal(1900, acc.vp);
 		Assert.Equal(2, CfgUpgradeProgress.JsonDeserialize(acc.upgInfo).UpgradeLvlCurGet(UNITS.INFANTRY));
 		Assert.True(Notice("Infantry Upgraded to Level 2"));
-		Assert.Equal("200", Text("mWndUnitUpgrade/INFANTRY/mLblCost"));
+		Assert.Equal("200", Text("mWndUnitUpgrade/INFANTRY/mUnlocked/mLblCost"));
 
 		// At the last level the button reads "Max", as when the window opens.
 		Frames.RunSeconds(1.1f);
-		Tap("mWndUnitUpgrade/INFANTRY/mBtnUnit");
+		Tap("mWndUnitUpgrade/INFANTRY/mUnlocked/mBtnUnit");
 		Tap("mWndUnitUpgrade/mUpgradeInfo/UPGRADE");
 		Assert.Equal(3, CfgUpgradeProgress.JsonDeserialize(acc.upgInfo).UpgradeLvlCurGet(UNITS.INFANTRY));
-		Assert.Equal("Max", Text("mWndUnitUpgrade/INFANTRY/mLblCost"));
+		Assert.Equal("Max", Text("mWndUnitUpgrade/INFANTRY/mUnlocked/mLblCost"));
 
 		Tap("mBtnUpgradeReset");
 		Assert.Equal(1, CfgUpgradeProgress.JsonDeserialize(acc.upgInfo).UpgradeLvlCurGet(UNITS.INFANTRY));
@@ -215,7 +237,9 @@ public class HomeBaseTests
 		Tap("mWndUnitTrainingDef/CLOSE");
 		Frames.RunSeconds(1.1f);
 
+		// the selected HQ offers its info but cannot be stored
 		TapWorld(Vector3.zero);
+		Assert.False(Find("mPanelUnitInfo/mBtnRemove").activeSelf);
 		Tap("mPanelUnitInfo/mBtnInfo");
 		Assert.Equal("Health: 2000^c0f0f +600", Text("mWndHQInfo/HP"));
 		Assert.StartsWith("Attack Force capacity: 20", Text("mWndHQInfo/CAPACITY_OFF"));
