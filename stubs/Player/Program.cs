@@ -18,7 +18,7 @@ static class Program
 {
 	const float FRAME = 1f / 60f;
 	/// <summary>Pixels a finger moves in a frame.</summary>
-	const float FINGER_STEP = 16f;
+	const float FINGER_STEP = 6f;
 	const string HELP = "tap, hold, type, drag, touch, two, wait, look, quit";
 
 	/// <summary>The save file: the game server's accounts and the PlayerPrefs.</summary>
