@@ -363,7 +363,7 @@ public class HomeBaseTests
 	}
 
 	[Fact]
-	public void TooltipShowsItsTextAndACameraPanDismissesIt()
+	public void TooltipShowsItsTextAndATouchElsewhereOrACameraPanDismissesIt()
 	{
 		Seed();
 		Base();
@@ -371,6 +371,12 @@ public class HomeBaseTests
 		ToolTipGlobal tip = ToolTipGlobal.Instance;
 		Assert.True(tip.gameObject.activeSelf);
 		Assert.StartsWith("Victory Points", tip.GetComponentInChildren<tk2dTextMesh>().text);
+		Frames.RunSeconds(1.1f);
+		TapWorld(new Vector3(100, 0, -100));
+		Frames.RunSeconds(1.1f);
+		Assert.False(tip.gameObject.activeSelf);
+
+		Tap("mProgressBarVp/Icon");
 		Frames.RunSeconds(1.1f);
 
 		for (int x = 0; x <= 100; x += 10) Touches(new Vector3(x, 0, 0), new Vector3(x + 50, 0, 0));
