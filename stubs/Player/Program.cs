@@ -105,7 +105,7 @@ static class Program
 				return 0;
 			case "wait":
 				float secs;
-				if (parts.Length < 2 || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out secs))
+				if (parts.Length < 2 || !Number(parts[1], out secs))
 				{
 					Console.WriteLine("> wait needs a number of seconds");
 					return 0;
@@ -118,13 +118,10 @@ static class Program
 			case "hold":
 			{
 				// a finger on the button: down, held (hold PATH SECONDS), up
-				tk2dUIItem item = Button(parts);
 				float held = 0f;
-				if (item == null || parts[0] == "hold" && (parts.Length < 3 || !float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out held)))
-				{
-					if (item != null) Console.WriteLine("> hold needs a number of seconds");
-					return 0;
-				}
+				if (parts[0] == "hold" && (parts.Length < 3 || !Number(parts[2], out held))) return Usage("hold PATH SECONDS");
+				tk2dUIItem item = Button(parts);
+				if (item == null) return 0;
 				if (!item.Press())
 				{
 					Console.WriteLine("> " + parts[1] + " does not respond");
@@ -176,7 +173,7 @@ static class Program
 					int steps = Math.Max(4, (int)Math.Ceiling((b - a).magnitude / FINGER_STEP));
 					for (int s = 1; s <= steps; s++) Fingers(new[] { Vector2.Lerp(a, b, s / (float)steps) }, TouchPhase.Moved);
 				}
-				Lift(pts.GetRange(pts.Count - 1, 1).ToArray(), item);
+				Lift(new[] { pts[pts.Count - 1] }, item);
 				return 0;
 			}
 			case "touch":
@@ -196,7 +193,7 @@ static class Program
 				// counter-clockwise), then lifted
 				float[] v = new float[2];
 				bool ok = parts.Length > 2;
-				for (int i = 2; ok && i < parts.Length && i < 4; i++) ok = float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i - 2]);
+				for (int i = 2; ok && i < parts.Length && i < 4; i++) ok = Number(parts[i], out v[i - 2]);
 				Vector2 c = new Vector2(Screen.width / 2, Screen.height / 2), half = new Vector2(100, 0);
 				Func<float, Vector2[]> at;
 				switch (ok ? parts[1] : string.Empty)
@@ -239,13 +236,17 @@ static class Program
 		return item;
 	}
 
+	static bool Number(string text, out float v)
+	{
+		return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
+	}
+
 	/// <summary>Reads "X,Z" as a point on the ground.</summary>
 	static bool Point(string text, out Vector3 p)
 	{
 		string[] xz = text.Split(',');
 		float x = 0f, z = 0f;
-		bool ok = xz.Length == 2 && float.TryParse(xz[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
-			&& float.TryParse(xz[1], NumberStyles.Float, CultureInfo.InvariantCulture, out z);
+		bool ok = xz.Length == 2 && Number(xz[0], out x) && Number(xz[1], out z);
 		p = new Vector3(x, 0f, z);
 		return ok;
 	}
