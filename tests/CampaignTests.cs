@@ -44,7 +44,7 @@ public class CampaignTests
 		DialogThrough(dialog);
 
 		// the mission's army, not mine
-		Assert.Equal("x6", Engine.FindPath(ROOT + "mPanelUnits/INFANTRY/mLblCount").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("x6", Engine.FindPath(ROOT + "mPanelUnits/mContainer/INFANTRY/mLblCount").GetComponent<tk2dTextMesh>().text);
 		OffenseTests.Deploy(UNITS.INFANTRY, new Vector3(300, 0, 0));
 		if (win)
 		{

@@ -80,7 +80,7 @@ public class HomeBaseTests
 	/// <summary>Drags from the units panel button to the point, as a finger does.</summary>
 	static void Place(string btn, Vector3 to)
 	{
-		tk2dUIItem item = Find("mPanelUnits/" + btn).GetComponent<tk2dUIItem>();
+		tk2dUIItem item = Find("mPanelUnits/mContainer/" + btn).GetComponent<tk2dUIItem>();
 		item.Press();
 		for (int i = 0; i <= 10; i++) Touches(to + new Vector3(0, 0, 10 * (10 - i)));
 		Touches();
@@ -114,8 +114,8 @@ public class HomeBaseTests
 		Assert.Equal(new Vector3(50, 0, 50), hq.position);
 		Assert.Equal(90f, hq.transform.eulerAngles.y, 1);
 		// 3 trained, 1 placed
-		Assert.Equal("x2", Text("mPanelUnits/INFANTRY/mLblCount"));
-		Assert.Equal("x0", Text("mPanelUnits/MACHINE_GUN/mLblCount"));
+		Assert.Equal("x2", Text("mPanelUnits/mContainer/INFANTRY/mLblCount"));
+		Assert.Equal("x0", Text("mPanelUnits/mContainer/MACHINE_GUN/mLblCount"));
 	}
 
 	[Fact]
@@ -132,7 +132,7 @@ public class HomeBaseTests
 		CfgDefenseLayout saved = CfgDefenseLayout.JsonDeserialize(acc.layout);
 		Assert.Equal(3, saved.units.Count);
 		Assert.Equal(-100f, saved.units[2].pos.z, 0);
-		Assert.Equal("x0", Text("mPanelUnits/INFANTRY/mLblCount"));
+		Assert.Equal("x0", Text("mPanelUnits/mContainer/INFANTRY/mLblCount"));
 
 		TapWorld(new Vector3(-150, 0, -100));
 		Assert.True(Find("mPanelUnitInfo").activeSelf);
@@ -147,8 +147,52 @@ public class HomeBaseTests
 		Tap("mPanelUnitInfo/mBtnRemove");
 		Assert.Equal(2, CfgDefenseLayout.JsonDeserialize(acc.layout).units.Count);
 		Assert.Equal(2, Object.FindObjectsOfType<UnitBase>().Length);
-		Assert.Equal("x1", Text("mPanelUnits/INFANTRY/mLblCount"));
+		Assert.Equal("x1", Text("mPanelUnits/mContainer/INFANTRY/mLblCount"));
 		Assert.False(Find("mPanelUnitInfo").activeSelf);
+	}
+
+	[Fact]
+	public void TheUnitsPanelHidesAndShowsAgain()
+	{
+		Seed();
+		Base();
+		GameObject container = Find("mPanelUnits/mContainer");
+		tk2dUIItem show = Find("mPanelUnits/mBtnShow").GetComponent<tk2dUIItem>();
+		Assert.False(show.canTouch);
+
+		Tap("mPanelUnits/mContainer/mBtnHide");
+		Frames.RunSeconds(1);
+		Assert.False(container.activeSelf);
+		Assert.True(show.canTouch);
+
+		Tap("mPanelUnits/mBtnShow");
+		Frames.RunSeconds(1);
+		Assert.True(container.activeSelf);
+		Assert.False(show.canTouch);
+	}
+
+	[Fact]
+	public void ADragFromTheUnitsPanelThatEndsBackOnItPlacesNothing()
+	{
+		Seed(infantryDef: 3);
+		Base();
+		tk2dUIItem item = Find("mPanelUnits/mContainer/INFANTRY").GetComponent<tk2dUIItem>();
+		// from the button up over the island, then back down onto the panel where it covers the
+		// island's south shore
+		Vector2 button = tk2dUIManager.Instance.UICamera.WorldToScreenPoint(item.transform.position);
+		Vector2 island = Camera.main.WorldToScreenPoint(new Vector3(-100, 0, -100));
+		Vector2 panel = Camera.main.WorldToScreenPoint(new Vector3(0, 0, -195));
+		item.Press();
+		for (int i = 0; i <= 20; i++)
+		{
+			Input.SetTouches(new Touch { position = i <= 10 ? Vector2.Lerp(button, island, i / 10f) : Vector2.Lerp(island, panel, (i - 10) / 10f), phase = TouchPhase.Moved });
+			Engine.Step(Frames.DT);
+		}
+		Touches();
+		item.Release();
+		Touches();
+		Assert.Equal(2, Object.FindObjectsOfType<UnitBase>().Length);
+		Assert.Equal("x1", Text("mPanelUnits/mContainer/INFANTRY/mLblCount"));
 	}
 
 	[Fact]
@@ -182,7 +226,7 @@ public class HomeBaseTests
 	{
 		Account acc = Seed();
 		Base();
-		Assert.Null(Engine.FindPath(ROOT + "mPanelUnits/HQ"));
+		Assert.Null(Engine.FindPath(ROOT + "mPanelUnits/mContainer/HQ"));
 		Assert.DoesNotContain(Find("mPanelUnits").GetComponentsInChildren<tk2dTextMesh>(), l => l.text.StartsWith("x-"));
 
 		Tap("mBtnTrainingDef");

@@ -52,7 +52,7 @@ public class OffenseTests
 	/// <summary>Drags a unit from the units panel to the point, as a finger does.</summary>
 	public static void Deploy(UNITS unit, Vector3 to)
 	{
-		tk2dUIItem item = Engine.FindPath(ROOT + "mPanelUnits/" + unit).GetComponent<tk2dUIItem>();
+		tk2dUIItem item = Engine.FindPath(ROOT + "mPanelUnits/mContainer/" + unit).GetComponent<tk2dUIItem>();
 		item.Press();
 		for (int i = 0; i <= 10; i++) Touches(to + new Vector3(0, 0, 10 * (10 - i)));
 		Touches();
@@ -87,7 +87,7 @@ public class OffenseTests
 		Account opp = Attack(3, out me);
 		Deploy(UNITS.INFANTRY, new Vector3(300, 0, 0));
 		Deploy(UNITS.INFANTRY, new Vector3(300, 0, 100));
-		Assert.Equal("x1", Engine.FindPath(ROOT + "mPanelUnits/INFANTRY/mLblCount").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("x1", Engine.FindPath(ROOT + "mPanelUnits/mContainer/INFANTRY/mLblCount").GetComponent<tk2dTextMesh>().text);
 		Kill(Units(FACTION.OFFENSE)[0]);
 		Kill(Units(FACTION.DEFENSE)[0]);
 		Kill(Object.FindObjectOfType<UnitHQ>());
@@ -140,7 +140,7 @@ public class OffenseTests
 		Frames.Until(() => hq.hitPoints < 2000f, 15f, "bombs");
 		Frames.Until(() => !strike.unitJet.gameObject.activeSelf, 15f, "pass done");
 		Assert.False(strike.isTargetValid);
-		Assert.Equal("x0", Engine.FindPath(ROOT + "mPanelUnits/AIR_F15/mLblCount").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("x0", Engine.FindPath(ROOT + "mPanelUnits/mContainer/AIR_F15/mLblCount").GetComponent<tk2dTextMesh>().text);
 	}
 
 	/// <summary>Each unit type, made by the offense scene's factory a little beyond its range from an

@@ -43,8 +43,8 @@ public class PracticeTests
 		Frames.Until(() => Application.loadedLevelName == "SceneRTSGameSandbox", 5f, "sandbox");
 		Frames.RunSeconds(1.6f);
 
-		for (int i = 0; i < 3; i++) Drag("SceneRTSGameSandbox/mHud/mPanelUnitsTop/INFANTRY", new Vector3(-100 + 60 * i, 0, 100));
-		Drag("SceneRTSGameSandbox/mHud/mPanelUnitsBot/INFANTRY", new Vector3(0, 0, -150));
+		for (int i = 0; i < 3; i++) Drag("SceneRTSGameSandbox/mHud/mPanelUnitsTop/mContainer/INFANTRY", new Vector3(-100 + 60 * i, 0, 100));
+		Drag("SceneRTSGameSandbox/mHud/mPanelUnitsBot/mContainer/INFANTRY", new Vector3(0, 0, -150));
 		UnitBase[] units = Object.FindObjectsOfType<UnitBase>();
 		Assert.Equal(3, units.Count(u => u.faction == FACTION.DEFENSE));
 		Assert.Equal(1, units.Count(u => u.faction == FACTION.OFFENSE));
@@ -71,9 +71,9 @@ public class PracticeTests
 	{
 		OverworldTests.LogIn(0, 5, 500);
 		Enter("CfgMissionSetup");
-		Drag("CfgMissionSetup/mUnitPanel/HQ", new Vector3(0, 0, 0));
-		Drag("CfgMissionSetup/mUnitPanel/INFANTRY", new Vector3(-100, 0, 50));
-		Drag("CfgMissionSetup/mUnitPanel/INFANTRY", new Vector3(120, 0, -60));
+		Drag("CfgMissionSetup/mUnitPanel/mContainer/HQ", new Vector3(0, 0, 0));
+		Drag("CfgMissionSetup/mUnitPanel/mContainer/INFANTRY", new Vector3(-100, 0, 50));
+		Drag("CfgMissionSetup/mUnitPanel/mContainer/INFANTRY", new Vector3(120, 0, -60));
 		CfgMissionSetup setup = Object.FindObjectOfType<CfgMissionSetup>();
 		string json = setup.CfgSave();
 		CfgMission saved = CfgMission.JsonDeserialize(json);

@@ -98,7 +98,7 @@ public class TutorialTests
 		Frames.RunSeconds(1.2f);
 		Frames.RunSeconds(2.5f);
 		Vector3 spot = hq.position + new Vector3(90, 0, -20);
-		tk2dUIItem inf = Engine.FindPath(R + "mPanelUnit/INFANTRY").GetComponent<tk2dUIItem>();
+		tk2dUIItem inf = Engine.FindPath(R + "mPanelUnit/mContainer/INFANTRY").GetComponent<tk2dUIItem>();
 		inf.Press();
 		for (int i = 0; i <= 10; i++) Fingers(Scr(spot + new Vector3(0, 0, 10 * (10 - i))));
 		Fingers();
@@ -149,7 +149,7 @@ public class TutorialTests
 		Frames.RunSeconds(1.2f);
 		Tap(R + "mWndTrainingOff/INFANTRY/mUnlocked/mBtnUnit");
 		Frames.RunSeconds(1.2f);
-		Deploy(R + "mPanelUnit/INFANTRY", new Vector3(300, 0, 0));
+		Deploy(R + "mPanelUnit/mContainer/INFANTRY", new Vector3(300, 0, 0));
 		Frames.RunSeconds(1f);
 		UnitBase unit = Object.FindObjectsOfType<UnitBase>().First(u => u.faction == FACTION.OFFENSE && u.gameObject.activeInHierarchy);
 		DragWorld(unit.position, unit.position + new Vector3(-100, 0, 0));
@@ -175,7 +175,7 @@ public class TutorialTests
 		for (int i = 0; i < 3; i++) Tap(R + "mWndTrainingOff/INFANTRY/mUnlocked/mBtnUnit");
 		Frames.RunSeconds(1.2f);
 		Vector3[] spots = { new Vector3(300, 0, -100), new Vector3(330, 0, -50), new Vector3(270, 0, -50) };
-		foreach (Vector3 spot in spots) Deploy(R + "mPanelUnit/INFANTRY", spot);
+		foreach (Vector3 spot in spots) Deploy(R + "mPanelUnit/mContainer/INFANTRY", spot);
 		Frames.RunSeconds(1f);
 		Assert.Equal(4, Object.FindObjectsOfType<UnitBase>().Count(u => u.faction == FACTION.OFFENSE));
 		// a loop drawn round the three new units selects them

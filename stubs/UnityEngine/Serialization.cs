@@ -244,16 +244,27 @@ namespace UnityEngine
 					continue;
 				}
 				if (prop.Value.Type == JTokenType.Null) sNone.GetOrCreateValue(target).Add(f.Name);
-				string refPath = prop.Value.Type == JTokenType.String ? (string)prop.Value : null;
-				if (refPath != null && refPath.StartsWith("@") && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
+				if (IsRef(prop.Value, f.FieldType))
 				{
-					// "@a/b": the object at that path under the scene or prefab root, once it is built
 					sNone.GetOrCreateValue(target).Add(f.Name);
-					sRefs.Add(root => { Transform t = root.mTransform.Find(refPath.Substring(1)); f.SetValue(target, t == null ? null : f.FieldType == typeof(GameObject) ? (object)t.gameObject : t.GetComponent(f.FieldType)); });
+					sRefs.Add(root => f.SetValue(target, RefFind(root, (string)prop.Value, f.FieldType)));
 					continue;
 				}
 				f.SetValue(target, ToValue(f.FieldType, prop.Value, f.Name, EnumNames(f), owner, depth));
 			}
+		}
+
+		/// <summary>"@a/b" for an object field or array element: the object at that path under the scene or prefab root,
+		/// once it is built.</summary>
+		static bool IsRef(JToken token, Type type)
+		{
+			return token.Type == JTokenType.String && ((string)token).StartsWith("@") && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type));
+		}
+
+		static object RefFind(GameObject root, string refPath, Type type)
+		{
+			Transform t = root.mTransform.Find(refPath.Substring(1));
+			return t == null ? null : type == typeof(GameObject) ? (object)t.gameObject : t.GetComponent(type);
 		}
 
 		static object ToValue(Type type, JToken token, string name, string[] enumNames, GameObject owner, int depth)
@@ -314,7 +325,9 @@ namespace UnityEngine
 				for (int i = 0; i < arr.Length; i++)
 				{
 					string elemName = enumNames != null && i < enumNames.Length ? enumNames[i] : name + i;
-					arr.SetValue(ToValue(elem, items[i], elemName, null, owner, depth), i);
+					int at = i;
+					if (IsRef(items[i], elem)) sRefs.Add(root => arr.SetValue(RefFind(root, (string)items[at], elem), at));
+					else arr.SetValue(ToValue(elem, items[i], elemName, null, owner, depth), i);
 				}
 				return arr;
 			}
