@@ -61,16 +61,24 @@ public class TutorialTests
 		Frames.Run(2);
 	}
 
-	[Fact]
-	public void TheDefenseTutorialReachesItsEndAndHandsOnToTheOffenseTutorial()
+	/// <summary>Logs in, loads the tutorial and reads its opening dialog through; returns the
+	/// dialog, which also closes the tutorial.</summary>
+	static DialogSequence Begin(string scene)
 	{
-		const string R = "SceneRTSTutorialDefense/";
 		OverworldTests.LogIn(0, 5, 500);
-		Engine.LoadScene("SceneRTSTutorialDefense");
+		Engine.LoadScene(scene);
 		Frames.RunSeconds(2.5f);
 		DialogSequence dialog = Object.FindObjectOfType<DialogSequence>();
 		CampaignTests.DialogThrough(dialog);
 		Frames.Run(3);
+		return dialog;
+	}
+
+	[Fact]
+	public void TheDefenseTutorialReachesItsEndAndHandsOnToTheOffenseTutorial()
+	{
+		const string R = "SceneRTSTutorialDefense/";
+		DialogSequence dialog = Begin("SceneRTSTutorialDefense");
 
 		Vector2 c = new Vector2(Screen.width / 2, Screen.height / 2), dx = new Vector2(100, 0), dy = new Vector2(0, 120);
 		TwoFingers(c - dx, c + dx, c - dx + dy, c + dx + dy);
@@ -139,12 +147,7 @@ public class TutorialTests
 	{
 		const string R = "SceneRTSTutorialOffense/";
 		Vector2 c = new Vector2(Screen.width / 2, Screen.height / 2);
-		OverworldTests.LogIn(0, 5, 500);
-		Engine.LoadScene("SceneRTSTutorialOffense");
-		Frames.RunSeconds(2.5f);
-		DialogSequence dialog = Object.FindObjectOfType<DialogSequence>();
-		CampaignTests.DialogThrough(dialog);
-		Frames.Run(3);
+		DialogSequence dialog = Begin("SceneRTSTutorialOffense");
 		Tap(R + "mBtnTrainOff");
 		Frames.RunSeconds(1.2f);
 		Tap(R + "mWndTrainingOff/INFANTRY/mUnlocked/mBtnUnit");
