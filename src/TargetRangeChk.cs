@@ -273,8 +273,8 @@ public class TargetRangeChk : MonoBehaviour
 				closest = dist;
 			}
 
-			// Dictionary.Add throws if one transform owns two overlapping colliders.
-			targetsInRange.Add(currentTarget, dist);
+			// A transform with two colliders in range is listed once.
+			targetsInRange[currentTarget] = dist;
         }
 
 		Transform target = closestIdx == -1 ? null : colliders[closestIdx].transform;
@@ -308,7 +308,7 @@ public class TargetRangeChk : MonoBehaviour
 				furtherest = dist;
 			}
 
-			targetsInRange.Add(currentTarget, dist);
+			targetsInRange[currentTarget] = dist;
         }
 
 		Transform target = furthestIdx == -1 ? null : colliders[furthestIdx].transform;

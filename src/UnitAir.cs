@@ -26,7 +26,7 @@ public abstract class UnitAir : UnitSteerAir
 		// Moves the shadow into a shared container, so it no longer follows the unit's transform.
 		Util.GameObjectContainerAdd("AirUnitShadows", mShadowGround);
 		//Initialize shadow position to the spawn unit position
-		mTransform.position = mShadowGround.position;
+		mShadowGround.position = mTransform.position;
 
 			
 		mPrevPos = mTransform.position;
@@ -38,8 +38,9 @@ public abstract class UnitAir : UnitSteerAir
 
 		//Update the shadow map
 		var offset = mTransform.position - mPrevPos;
-		// Only the frame-to-frame change is applied, so the shadow keeps its own height while
-		// following x, y and z motion.
+		// Only the flat frame-to-frame change is applied, so the shadow keeps its own height on the
+		// ground while following x and z motion.
+		offset.y = 0f;
 		mShadowGround.position += offset;
 
 		//Store for next frame

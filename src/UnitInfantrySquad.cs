@@ -114,9 +114,9 @@ public class UnitInfantrySquad : UnitSteerLand
     {
         base.ApplyDamage(dmg);
 
-        // The extra one keeps a soldier alive near zero hp: with 26 per soldier, 100 hp gives
-        // 4+1=5 and 52 hp gives 2+1=3. Any drop from the stored count removes that many soldiers.
-        int unitLeft = Mathf.CeilToInt(mHitPts / mLifePerInfantry) + 1;
+        // With 26 per soldier, 100 hp gives 4 and 52 hp gives 2. Any drop from the stored count
+        // removes that many soldiers.
+        int unitLeft = Mathf.CeilToInt(mHitPts / mLifePerInfantry);
         if (mUnitsLeft != unitLeft)
         {
             int toRemoved = mUnitsLeft - unitLeft;

@@ -159,6 +159,7 @@ public class UnitRocketSoldier : UnitSoldier
             mShooter.target = mTargetRangeChk.targetCurInRange;
             mAnimMeshComp.StateSet((int)ANIM.MOVE, 1f);
             AnimSpeedMatch();
+            ShootingModelShow(false);
         }
         else
         {
@@ -174,6 +175,8 @@ public class UnitRocketSoldier : UnitSoldier
     {
         if (mShooter.target != null)
         {
+            // As on entering hold, the stand keeps the rotation held when firing begins.
+            if (!mModelShooting.activeSelf) mRotCur = mTransform.rotation;
             ShootingModelShow(true);
         }
         else

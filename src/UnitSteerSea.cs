@@ -48,10 +48,10 @@ public abstract class UnitSteerSea : UnitAstar
 		mTweenOscillate.Update(Time.deltaTime);
 		mTweenSway.Update(deltaAmt);
 
-		Vector3 pos = mBodyMain.position;
+		Vector3 pos = mBodyMain.localPosition;
 		// Bob height stays within ±0.1: a ratio of 0 gives -0.1, 1 gives +0.1.
-		pos.y += (-1f + mTweenOscillate.curRatio * 2f) * 0.1f;
-		mBodyMain.position = pos;
+		pos.y = (-1f + mTweenOscillate.curRatio * 2f) * 0.1f;
+		mBodyMain.localPosition = pos;
 
 		// The sway angle runs -10 to +10 and is scaled by the same deltaAmt, so turning per frame
 		// stays small.

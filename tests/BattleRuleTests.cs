@@ -56,7 +56,7 @@ public class BattleRuleTests
 		mFacade.OnUnitDestroyed += u => destroyed++;
 		Frames.Run(1);
 
-		// 100 hit points over 4 soldiers: 26 each, and one more kept standing.
+		// 100 hit points over 4 soldiers: 26 each.
 		int[] soldiersLeft = new int[3];
 		float[] damages = { 30f, 30f, 40f };
 		for (int i = 0; i < damages.Length; i++)
@@ -65,7 +65,7 @@ public class BattleRuleTests
 			Frames.RunSeconds(2.5f);
 			soldiersLeft[i] = Object.FindObjectsOfType<UnitInfantry>().Length;
 		}
-		Assert.Equal(new[] { 4, 3, 0 }, soldiersLeft);
+		Assert.Equal(new[] { 3, 2, 0 }, soldiersLeft);
 		Assert.True(squad == null);
 		Assert.Equal(1, destroyed);
 		Assert.Empty(mFacade.unitsAll);
@@ -95,6 +95,20 @@ public class BattleRuleTests
 		far.GetComponent<Collider>().enabled = false;
 		Frames.Run(2);
 		Assert.Null(chk.targetLock);
+	}
+
+	[Fact]
+	public void RangeCheckFindsATargetWithTwoCollidersNearestOrFurthest()
+	{
+		Vector3 pos = new Vector3(-300f, 5f, -300f);
+		TargetRangeChk chk = BattleScene.Box("Gun", 0, pos, Vector3.one * 10f).AddComponent<TargetRangeChk>();
+		chk.layerTarget = 1 << BattleScene.ATK;
+		GameObject near = BattleScene.Box("Near", BattleScene.ATK, pos + new Vector3(0f, 0f, 60f), Vector3.one * 10f);
+		near.AddComponent<SphereCollider>();
+		GameObject far = BattleScene.Box("Far", BattleScene.ATK, pos - new Vector3(0f, 0f, 90f), Vector3.one * 10f);
+		Assert.Same(near.transform, chk.TargetFind(100f, pos));
+		BattleScene.Set(chk, "mChkClosest", false);
+		Assert.Same(far.transform, chk.TargetFind(100f, pos));
 	}
 
 	[Theory]

@@ -77,4 +77,38 @@ public class BattleTests
 		Assert.True(Vector3.Distance(unit.position, dest) < 10f, "rests at " + unit.position);
 		Assert.Equal(0f, unit.agentSteer.speedCur, 2);
 	}
+
+	[Fact]
+	public void RocketSoldierPlantsItsFiringStandAsItStopsAndPutsItAwayWhenPushed()
+	{
+		mFacade.StructureCreate(STRUCTURES.HQ, 1, new Vector3(-300f, 0f, -100f), Vector3.zero);
+		UnitBase rocket = mFacade.UnitCreate(UNITS.ROCKET_SOLDIER, 1, FACTION.OFFENSE, new Vector3(-400f, 0f, -300f));
+		GameObject firing = rocket.transform.Find("mModelShooting").gameObject;
+		Frames.Run(1);
+		rocket.MoveTo(new Vector3(-250f, 0f, -250f));
+		Frames.Until(() => firing.activeSelf, 20f, "firing");
+		Quaternion facing = rocket.transform.rotation;
+		Frames.RunSeconds(2f);
+		Assert.True(Quaternion.Angle(facing, rocket.transform.Find("mStand").rotation) < 10f);
+
+		// A squad set down beside it pushes it aside: on the move the firing model is put away.
+		mFacade.UnitCreate(UNITS.INFANTRY, 1, FACTION.OFFENSE, rocket.position + new Vector3(3f, 0f, 0f));
+		Frames.Until(() => rocket.agentSteer.speedCur > 0.2f * rocket.agentSteer.speedMax, 3f, "pushed");
+		Assert.False(firing.activeSelf);
+	}
+
+	[Fact]
+	public void AFrigateBobsItsBodyWithinATenthOfAUnit()
+	{
+		UnitBase frigate = mFacade.UnitCreate(UNITS.SEA_FRIGATE, 1, FACTION.OFFENSE, new Vector3(-200f, 0f, -250f));
+		Transform body = frigate.transform.Find("mBodyMain");
+		float low = 0f, high = 0f;
+		for (int i = 0; i < 180; i++)
+		{
+			Frames.Run(1);
+			low = Mathf.Min(low, body.localPosition.y);
+			high = Mathf.Max(high, body.localPosition.y);
+		}
+		Assert.True(low >= -0.1f && high <= 0.1f, "bobs from " + low + " to " + high);
+	}
 }
