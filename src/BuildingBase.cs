@@ -49,6 +49,8 @@ public class BuildingBase : EntityBase
 
 	void OnEnable()
 	{
+		// A placed building has given up its surface checker.
+		if ( mPlaced ) return;
 		mSurface.enabled = true;
 		// Subscribed on every enable; Place unsubscribes once, so disabling and enabling before
 		// placing adds duplicate handlers.

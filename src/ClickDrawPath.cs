@@ -181,8 +181,8 @@ public class ClickDrawPath : MonoBehaviour
 	// Used to finish the line drawing process..
 	public void EndPathSet(Vector2 scrnPos)
 	{
-		// Already finished
-		if(!mIsDrawing)
+		// Already finished, or no slot left past the last point
+		if(!mIsDrawing || mLineIdxCur >= mMaxPts - 1)
 			return;
 		
 		Ray r = Camera.main.ScreenPointToRay(scrnPos);
@@ -252,6 +252,7 @@ public class ClickDrawPath : MonoBehaviour
 						
 						// This is where we set the cordinate...
 						pos = posLimitRem;
+						dist = mDistMax;
 						
 						// We exceeded the limit so we stop...
 						mIsDrawing = false;

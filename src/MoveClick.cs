@@ -20,7 +20,7 @@ public class MoveClick : MonoBehaviour
 
    public bool stopMove {
       set {
-         if ( value ) mAgent.ResetPath();
+         if ( value ) mAgent.Stop();
          else mAgent.Resume();
       }
    }
@@ -44,9 +44,9 @@ public class MoveClick : MonoBehaviour
       if ( !mReached ) {
          float remainDist = mAgent.remainingDistance;
 
-         // remainingDistance is Infinity while the path is unknown, which must not count as
-         // arrival.
-         if ( remainDist != Mathf.Infinity &&
+         // remainingDistance is Infinity while the path is unknown and stale while a new one is
+         // pending; neither counts as arrival.
+         if ( !mAgent.pathPending && remainDist != Mathf.Infinity &&
                remainDist <= mAgent.stoppingDistance ) {
             // Latched so the reached event fires once per destination.
             mReached = true;

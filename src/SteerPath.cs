@@ -38,7 +38,7 @@ public class SteerPath
 	
 	public Vector3[] paths
 	{
-		set { mPts = value; }
+		set { mPts = value; mDistances = new float[mPts.Length]; DistanceCalculate(); }
 		get { return mPts; }
 	}
 	
@@ -65,8 +65,9 @@ public class SteerPath
 	//Total Path Length
 	private void DistanceCalculate()
 	{
-		// Accumulates onto mDistanceTotal without resetting it, so this must run once per
-		// instance; a single-point path gives a total of 0.
+		// Starts the total over, so new points replace the old lengths; a single-point path gives
+		// a total of 0.
+		mDistanceTotal = 0;
 		for(int i = 0; i < (mPts.Length-1); ++i)
 		{
 			mDistances[i] = Vector3.Distance(mPts[i], mPts[i+1]);

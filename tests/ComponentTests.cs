@@ -368,6 +368,12 @@ public class ComponentTests
 		Assert.True(new Vector3(5f, 0f, 1f) == agent.destination);
 		Engine.Step();
 		Assert.Equal(0, reached);
+		// Paused and resumed on the way, the agent still heads there.
+		move.stopMove = true;
+		move.stopMove = false;
+		Engine.Step();
+		Assert.Equal(0, reached);
+		Assert.True(new Vector3(5f, 0f, 1f) == agent.destination);
 		// The navigation system walks the agent there; arrival is told once.
 		move.transform.position = agent.destination;
 		Frames.Run(2);
@@ -436,5 +442,72 @@ public class ComponentTests
 		Assert.Equal(0.1f, pc.deltaRange, 4);
 		Input.SetAxis("Rotate", 1f);
 		Assert.Equal(RTSInputContext.ROTATE, mouse(false));
+	}
+
+	[Fact]
+	public void APlacedBuildingIsDisabledAndEnabledAgainWithoutFault()
+	{
+		Box(new Vector3(0f, -0.5f, 0f), new Vector3(60f, 1f, 60f)).gameObject.layer = 8;
+		AstarPath astar = new GameObject("AstarPath").AddComponent<AstarPath>();
+		astar.graphs = new[] { new AstarPath.GridGraph { nodeSize = 10f, ground = 1 << 8 } };
+		astar.Scan();
+		GameObject go = Inactive("building", Vector3.zero);
+		go.AddComponent<BoxCollider>().size = new Vector3(5f, 2f, 5f);
+		Set(go.AddComponent<SurfaceChecker>(), "mLayerSurface", (LayerMask)(1 << 8));
+		MeshObject("model", Vector3.one).transform.parent = go.transform;
+		BuildingBase building = go.AddComponent<BuildingBase>();
+		Set(building, "mMatShared", new Material((Shader)null));
+		Set(building, "mShadow", MeshObject("shadow", Vector3.one).gameObject);
+		Set(building, "mLayer", (LayerMask)(1 << 11));
+		go.SetActive(true);
+		Engine.Step();
+		building.Place();
+		Assert.True(building.placed);
+
+		// Placed, it has given up its surface checker: hidden and shown again, it stays placed.
+		List<string> log = new List<string>();
+		Debug.logListener = log.Add;
+		try
+		{
+			go.SetActive(false);
+			go.SetActive(true);
+			Engine.Step();
+		}
+		finally { Debug.logListener = null; }
+		Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void ADrawnPathThatFillsItsBufferEndsWithoutFault()
+	{
+		Camera cam = MainCamera(new Vector3(0f, 60f, 0f), Quaternion.Euler(90f, 0f, 0f));
+		ClickDrawPath.CAMERA_TOP = cam;
+		Box(new Vector3(0f, -0.5f, 0f), new Vector3(100f, 1f, 100f));
+		GameObject go = Inactive("path", Vector3.zero);
+		ClickDrawPath line = go.AddComponent<ClickDrawPath>();
+		Set(line, "mLayer", (LayerMask)1);
+		Set(line, "mDistMax", 10f);
+		Set(line, "mCap", new GameObject("cap").transform);
+		go.SetActive(true);
+		Engine.Step();
+		Func<float, Vector2> at = z => cam.WorldToScreenPoint(new Vector3(0f, 0f, z));
+
+		// A slow finger: ten points a little more than a unit apart fill the ten slots within 10.
+		line.DrawBegin(at(0f));
+		for (int i = 1; i < 10; i++) line.Draw(at(i * 1.05f));
+		line.EndPathSet(at(12f));
+		Assert.Equal(10, line.DrawEnd().Length);
+	}
+
+	[Fact]
+	public void AnAgentsProgressFollowsThePointsGivenToItsPath()
+	{
+		AgentSteer agent = new GameObject("agent").AddComponent<AgentSteer>();
+		SteerPath path = new SteerPath(new[] { Vector3.zero, new Vector3(0f, 0f, 10f) });
+		agent.PathSet(path, false, false);
+		path.paths = new[] { Vector3.zero, new Vector3(0f, 0f, 100f) };
+		agent.transform.position = new Vector3(0f, 0f, 50f);
+		Engine.Step();
+		Assert.Equal(0.5f, agent.PathTravelled01Get(), 3);
 	}
 }

@@ -22,6 +22,9 @@ namespace UnityEngine
 
 		public float remainingDistance { get { return Vector3.Distance(transform.position, destination); } }
 
+		/// <summary>A path is found at once, so none is ever pending.</summary>
+		public bool pathPending { get { return false; } }
+
 		public bool SetDestination(Vector3 target)
 		{
 			mDestination = target;
