@@ -514,11 +514,11 @@ public class AgentSteer : MonoBehaviour, IHasAgentSteer {
         return Vector3.zero;
       }
 
-      Vector3 hisFwd = threat.forward;
+      Vector3 hisFwd = threat.forward.normalized;
       Vector3 offset = mTransform.position - threat.position;
       // The push moves away from the threat's line of travel, along the offset part perpendicular
-      // to the threat's heading. This vector is not normalized.
-      Vector3 lateral = Util.VectorPerpendicularComponent(offset, hisFwd) * maxForce;
+      // to the threat's heading, at maxForce.
+      Vector3 lateral = Util.VectorPerpendicularComponent(offset, hisFwd).normalized * maxForce;
 
       if(mDebugUnalignedAvoidance) {
         Debug.DrawRay(mTransform.position, hisFwd, Color.cyan);
@@ -540,8 +540,8 @@ public class AgentSteer : MonoBehaviour, IHasAgentSteer {
       Vector3 ourPt, hisPt;
       AgentSteer threat = FindCollisionThreat(others, minTimeToCollision, 2 * mRadius, out ourPt, out hisPt);
       if(threat != null) {
-        Vector3 ourFwd = forward;
-        Vector3 hisFwd = threat.forward;
+        Vector3 ourFwd = forward.normalized;
+        Vector3 hisFwd = threat.forward.normalized;
         float cosAngle = Vector3.Dot(ourFwd, hisFwd);
 
         // 0.707 is about the cosine of 45 degrees. Below its negative, the agents head toward each
@@ -635,8 +635,6 @@ public class AgentSteer : MonoBehaviour, IHasAgentSteer {
       dir1.Normalize();
       dir2.Normalize();
 
-      float headRadius = 5;
-
       Vector3 ourPt = mTransform.position;
       Ray horRay = new Ray(ourPt, transform.forward);
       Ray left = new Ray(ourPt, dir1);
@@ -656,9 +654,7 @@ public class AgentSteer : MonoBehaviour, IHasAgentSteer {
         // in the order left, right, forward decides the steer.
         float distToTest = (i == rays.Length - 1 ? len : sideLen);
         if(rayRadius > 0) {
-          // rayRadius only chooses between a sphere cast and a ray cast. The sphere cast itself
-          // always uses headRadius.
-          ret = Physics.SphereCast(rays[i], headRadius, out hit, distToTest, layer.value);
+          ret = Physics.SphereCast(rays[i], rayRadius, out hit, distToTest, layer.value);
         }
         else {
           ret = Physics.Raycast(rays[i], out hit, distToTest, layer.value);
@@ -1037,9 +1033,9 @@ public class AgentSteer : MonoBehaviour, IHasAgentSteer {
 			return false;
 		}
 
-		// The cone test compares against the smoothed heading. cosAngRange 0.81 is a cone about 36
-		// degrees to each side.
-		float cosAngle = Vector3.Dot(forward, diffVect.normalized);
+		// The cone test compares against the direction of the smoothed heading. cosAngRange 0.81 is
+		// a cone about 36 degrees to each side.
+		float cosAngle = Vector3.Dot(forward.normalized, diffVect.normalized);
 		if(cosAngle >= cosAngRange) {
       if(mDebugAgent) {
         float angle = Mathf.Acos(cosAngRange) * Mathf.Rad2Deg;

@@ -48,7 +48,7 @@ public abstract class UnitSteerLand : UnitAstar
             Vector3 posBlock = AstarNearestWalkablePosGet(mTransform.position);
             Vector3 force = posBlock - mTransform.position;
 
-            mRigidbody.mass = force.magnitude;
+            mRigidbody.mass = Mathf.Max(1f, force.magnitude);
         }
     }
 
@@ -265,7 +265,7 @@ public abstract class UnitSteerLand : UnitAstar
 
     bool OnAvoidCloseNeighborsChk(AgentSteer agentToCheck)
     {
-        if (Vector3.Dot(mAgentSteer.forward, agentToCheck.forward) < -0.25f)
+        if (Vector3.Dot(mAgentSteer.forward.normalized, agentToCheck.forward.normalized) < -0.25f)
         {
             return true;
         }
