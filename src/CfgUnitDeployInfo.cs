@@ -89,8 +89,7 @@ public class CfgUnitDeployInfo
             return true;
         } 
         
-        // Added even when the count was clamped at zero, so removing more than exist lowers
-        // mSpaceCur by more than was counted.
+        // SpaceCapacityUpdate has already given back what a count clamped at zero did not remove.
         mSpaceCur += unitSpace;
 
         if ( mOnUnitCountUpd != null) mOnUnitCountUpd( curUnit, mTotalUnits[curUnitCount] );
@@ -165,9 +164,10 @@ public class CfgUnitDeployInfo
         }
 
         totalUnits += amount;
-        // Counts never go below zero.
+        // Counts never go below zero, and the space of the units not there is not taken off.
         if (totalUnits < 0)
         {
+            mSpaceCur -= unitSpace / amount * totalUnits;
             totalUnits = 0;
         }
 

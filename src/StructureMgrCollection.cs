@@ -76,7 +76,7 @@ public sealed class StructureMgrCollection : MonoBehaviour
             structCollider.enabled = true;
         }
         AstarGraphUpdate(structure.collider.bounds);
-        structCollider.enabled = true;
+        structCollider.enabled = false;
 
         if (mOnStructureDestroy != null) mOnStructureDestroy(structure);
     }

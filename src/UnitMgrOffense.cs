@@ -191,8 +191,9 @@ public sealed class UnitMgrOffense : MonoBehaviour
 			curUnit.Stop();
 
 			// landUnit stays true only if every selected unit is air, which lets the path ignore
-			// walkable nodes and only stay inside the graph bounds.
-			if(landUnit && curUnit.tag != "UNIT_AIR")
+			// walkable nodes and only stay inside the graph bounds; sea units trimmed below from a
+			// group not led by one do not count.
+			if(landUnit && curUnit.tag != "UNIT_AIR" && (curUnit.tag != "UNIT_SEA" || mUnitSelected.tag == "UNIT_SEA"))
 				landUnit = false;	
 		}		
 
