@@ -67,6 +67,10 @@ public class Billboard : MonoBehaviour {
 		LookAtCam( );
 	}
 
+	private void OnDestroy( ) {
+		Destroy( mMesh );
+	}
+
 	private void OnBecameVisible( ) {
 		LookAtCam( );
 	}

@@ -4,7 +4,7 @@ public class BillboardGroupAssign : MonoBehaviour {
 	[SerializeField]
 	private GameObject mBillboardPrefab;
 
-	private void OnEnable( ) {
+	private void Awake( ) {
 		Renderer[] lRenderers = GetComponentsInChildren<Renderer>( );
 		for( int i = 0; i < lRenderers.Length; ++i ) {
 			Renderer lRenderer = lRenderers[ i ];
@@ -24,8 +24,6 @@ public class BillboardGroupAssign : MonoBehaviour {
 			LOD lOriLod = new LOD( 0.25f, new Renderer[] { lRenderer } );
 			LOD lSmallLod = new LOD( 0.01f, new Renderer[] { lBill.renderer } );
 
-			// AddComponent runs on every OnEnable, so re-enabling adds another LODGroup and
-			// billboard per renderer.
 			LODGroup lLod = lRenderer.gameObject.AddComponent<LODGroup>( );
 			lLod.SetLODS( new LOD[] { lOriLod, lSmallLod } );
 			lLod.RecalculateBounds( );

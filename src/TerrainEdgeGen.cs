@@ -18,7 +18,7 @@ public class TerrainEdgeGen : MonoBehaviour
 	/// <summary>
 	/// Runs before Start, so the mesh already exists when Start fills it.
 	/// </summary>
-	void OnEnable()
+	void Awake()
 	{
 		mMesh = new Mesh();
 		MeshFilter mf = gameObject.AddComponent<MeshFilter>();

@@ -109,6 +109,11 @@ public class ComponentTests
 		Set(forest.AddComponent<BillboardGroupAssign>(), "mBillboardPrefab", billTemplate.gameObject);
 		forest.SetActive(true);
 		Engine.Step();
+		// Hidden and shown again, the forest keeps one billboard and one LOD group per tree.
+		forest.SetActive(false);
+		forest.SetActive(true);
+		Assert.Single(forest.GetComponentsInChildren<Billboard>());
+		Assert.Single(tree.GetComponents<LODGroup>());
 		Billboard bill = tree.GetComponentInChildren<Billboard>();
 		Renderer billRend = bill.renderer;
 
@@ -234,6 +239,11 @@ public class ComponentTests
 		Assert.True(new Vector3(99.9f, 12f, 99.9f) == mesh.bounds.size);
 		Assert.Equal(Color.red, mesh.colors[1]);
 		Assert.Same(mat, edge.renderer.sharedMaterial);
+		// Disabled and enabled again, it keeps its one filter and the wall it built.
+		gen.enabled = false;
+		gen.enabled = true;
+		Assert.Single(edge.GetComponents<MeshFilter>());
+		Assert.Same(mesh, edge.GetComponent<MeshFilter>().sharedMesh);
 
 		Texture2D grey = new Texture2D(2, 2);
 		grey.SetPixels(Array.ConvertAll(new Color[4], c => new Color(0.5f, 0.5f, 0.5f, 0.5f)));
