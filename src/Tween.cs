@@ -33,7 +33,7 @@ public class Tween {
 		// Goes through the property after mType is set, so the loop rule sees the chosen curve.
 		isLoop = loop;
 		if (isDone) {
-			mCurGraphX = 1f;
+			curGraphX = 1f;
 		}
 	}
 
@@ -114,9 +114,9 @@ public class Tween {
 	}
 
 	public static float EvaluateRatio (TYPE type, float graphX) {
-		// LINEAR_SIN is left unclamped so that looping continues the wave; every other curve is
-		// held to 0..1.
-		if (type != TYPE.LINEAR_SIN) {
+		// LINEAR_SIN and PING_PONG are left unclamped so that looping continues the wave; every other
+		// curve is held to 0..1.
+		if (type != TYPE.LINEAR_SIN && type != TYPE.PING_PONG) {
 			if (graphX > 1.0f) {
 				graphX = 1.0f;
 			} else if (graphX < 0) {

@@ -341,6 +341,17 @@ public class ComponentTests
 	}
 
 	[Fact]
+	public void TweensLoopPingPongAndStartDoneWhenTold()
+	{
+		// A looping ping-pong goes out and back every cycle: 1.5 cycles in, it is out again.
+		Tween ping = new Tween(1f, true, Tween.TYPE.PING_PONG);
+		ping.Update(1f);
+		ping.Update(0.5f);
+		Assert.Equal(1f, ping.curRatio, 3);
+		Assert.Equal(1f, new Tween(1f, false, Tween.TYPE.LINEAR, true).curRatio);
+	}
+
+	[Fact]
 	public void AClickOnTheGroundMovesTheAgentThroughMoveClicksCheck()
 	{
 		Camera cam = MainCamera(new Vector3(0f, 20f, 0f), Quaternion.Euler(90f, 0f, 0f));
