@@ -34,9 +34,6 @@ public abstract class   CursorCustom<T> : MonoBehaviour
 		{
 			mSpriteCursor.gameObject.SetActive(true);
 			mSpriteCursor.spriteId = mSpriteCursor.GetSpriteIdByName(mSpriteIds[i]);
-
-			if(mSpriteTrans==null)
-				mSpriteTrans  = mSpriteCursor.GetComponent<Transform>();
 		}
 
 		PosSet(Input.mousePosition);
@@ -56,6 +53,9 @@ public abstract class   CursorCustom<T> : MonoBehaviour
 	{
 		if(!mSpriteCursor.gameObject.activeInHierarchy)
 			return;
+
+		if(mSpriteTrans==null)
+			mSpriteTrans  = mSpriteCursor.GetComponent<Transform>();
 
 		Vector3 p = mUiCam.ScreenToWorldPoint(scrnPos);
 		// Lifts the sprite 0.1 units above the mouse point and keeps its own depth so the UI

@@ -46,6 +46,8 @@ public abstract class CursorCustomWorld<T> : MonoBehaviour
 				mCurCursor.gameObject.SetActive(true);
 				PosSetWorld();
 			}
+			else
+				mCurCursor = null;
 		}
 	}
 

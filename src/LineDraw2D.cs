@@ -34,8 +34,8 @@ public class LineDraw2D : MonoBehaviour
       get {
          if ( mLineIdx < 1 ) return null;
 
-         var output = new Vector2[mLineIdx];
-         Array.Copy( mLinePts, output, mLineIdx );
+         var output = new Vector2[mLineIdx + 1];
+         Array.Copy( mLinePts, output, mLineIdx + 1 );
          return output;
       }
    }

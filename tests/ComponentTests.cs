@@ -352,6 +352,34 @@ public class ComponentTests
 	}
 
 	[Fact]
+	public void TheCursorFollowsTheMouseAndAStrokeEndsAtItsNewestPoint()
+	{
+		// A cursor sprite that the scene holds shown follows the mouse before any image is set.
+		Camera uiCam = new GameObject("uiCam").AddComponent<Camera>();
+		uiCam.orthographic = true;
+		GameObject cursorGo = Inactive("cursor", Vector3.zero);
+		CursorOB2 cursor = cursorGo.AddComponent<CursorOB2>();
+		tk2dSprite sprite = new GameObject("mSpriteCursor").AddComponent<tk2dSprite>();
+		sprite.transform.parent = cursorGo.transform;
+		Set(cursor, "mSpriteCursor", sprite);
+		Set(cursor, "mUiCam", uiCam);
+		cursorGo.SetActive(true);
+		Input.SetMouse(new Vector3(100f, 50f, 0f), false);
+		Engine.Step();
+		Vector3 p = uiCam.ScreenToWorldPoint(new Vector3(100f, 50f, 0f));
+		Assert.True(new Vector2(p.x, p.y + 0.1f) == (Vector2)sprite.transform.position);
+
+		// The lasso's stroke: its points run from the start to the newest recorded move.
+		MainCamera(Vector3.zero, Quaternion.identity);
+		LineDraw2D line = new GameObject("line").AddComponent<LineDraw2D>();
+		Engine.Step();
+		line.DrawStart(new Vector2(10f, 10f));
+		line.Draw(new Vector2(100f, 10f));
+		line.Draw(new Vector2(100f, 100f));
+		Assert.Equal(new[] { new Vector2(10f, 10f), new Vector2(100f, 10f), new Vector2(100f, 100f) }, line.ptsCur);
+	}
+
+	[Fact]
 	public void AClickOnTheGroundMovesTheAgentThroughMoveClicksCheck()
 	{
 		Camera cam = MainCamera(new Vector3(0f, 20f, 0f), Quaternion.Euler(90f, 0f, 0f));
