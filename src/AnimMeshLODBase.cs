@@ -73,7 +73,7 @@ public class AnimMeshLODBase : MonoBehaviour
 		if (mEnumState == null)
 			Debug.LogError("Type not defined or found");
 
-		if (!mEnumState.IsEnum)
+		else if (!mEnumState.IsEnum)
 			Debug.LogError("T must be an enumerated type");
 		
 		// mMeshAssetsLow must be at least as long as mMeshAssets. Index i is the state number

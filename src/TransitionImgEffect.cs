@@ -27,15 +27,15 @@ public class TransitionImgEffect : MonoBehaviour
     }
 
     /// <summary>
-    /// Ignored while a transition runs; the coroutine starts before the object is activated.
+    /// Ignored while a transition runs; the object is activated before the coroutine starts.
     /// </summary>
     public void StartTransition(bool transIn)
     {
 		if(mIsTransitioning)
 			return;
         
-        StartCoroutine( OnTransPixellate( transIn ) );
         gameObject.SetActive(true);
+        StartCoroutine( OnTransPixellate( transIn ) );
     }
 
 	IEnumerator OnTransPixellate(bool transIn = true)

@@ -134,9 +134,11 @@ public class ComponentTests
 		Assert.Equal(1, group.forcedLOD);
 
 		// A soldier's mesh animation: each level on its own clock, looping to loopStartFrame; a new
-		// state starts its clip over, and one that does not loop stays on its last frame.
+		// state starts its clip over, and one that does not loop stays on its last frame. A state
+		// type name that does not resolve is only logged.
 		GameObject soldier = Inactive("soldier", Vector3.zero);
 		AnimMeshLODBase anim = soldier.AddComponent<AnimMeshLODBase>();
+		Set(anim, "mType", "SOLDIER_STATE");
 		MeshFilter high = MeshObject("high", Vector3.one).GetComponent<MeshFilter>();
 		MeshFilter low = MeshObject("low", Vector3.one).GetComponent<MeshFilter>();
 		Set(anim, "mFilter", high);
@@ -280,6 +282,12 @@ public class ComponentTests
 		Assert.Equal(205, pixellate.mCellCount);
 		Assert.Equal(CameraClearFlags.Skybox, uiCam.clearFlags);
 		Assert.True(trans.transform.localScale.y > 0.99f);
+		// Started while its object is inactive, it shows the object and runs out.
+		trans.gameObject.SetActive(false);
+		trans.StartTransition(false);
+		Assert.True(pixellate.enabled);
+		Frames.Until(() => !pixellate.enabled, 2f, "pixellate out");
+		Assert.Equal(5, pixellate.mCellCount);
 
 		// A notice label pops, holds, fades out and is put away.
 		GameObject lblGo = new GameObject("lbl");
