@@ -112,9 +112,9 @@ public class CameraPanRotZoomClamp : MonoBehaviour
 		RaycastHit hit;
 		float un = 0;
 		if(Physics.Raycast(r, out hit, Mathf.Infinity, mLayerSurface))
-			un = hit.collider.bounds.extents.y;
+			un = hit.point.y;
 		
-		float difY = mTransform.position.y + un;
+		float difY = mTransform.position.y - un;
 		
 		float camRotEulX = mTransform.rotation.eulerAngles.x;
 		

@@ -101,10 +101,8 @@ public class LineRangeDisplay : MonoBehaviour
 
 		if (mLine == null)
 		{
-			// LineCreate already calls Draw after building the line, so returning here avoids
-			// drawing twice.
+			// LineCreate draws the new line around this object; it is drawn at pos just below.
 			LineCreate();
-			return;
 		}
 
 		var projectedPts = CirclePtProject(pos, range);

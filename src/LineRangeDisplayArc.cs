@@ -138,7 +138,7 @@ public class LineRangeDisplayArc : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns one edge step, mRange/mLineSegment units long along the rotated direction, and
+	/// Returns one edge step, radius/mLineSegment units long along the rotated direction, and
 	/// writes the arc end point to dst.
 	/// </summary>
 	Vector3 LineToArcStepGet(Vector3 radius, float ang, out Vector3 dst)
@@ -149,7 +149,7 @@ public class LineRangeDisplayArc : MonoBehaviour
 		Vector3 dir = dst - mTransform.position;
 		dir.Normalize();
 
-		return dir * (mRange / mLineSegment);
+		return dir * (radius.magnitude / mLineSegment);
 	}
 
 	void LineDirSetup(int startIdx, int segmentOffset, Vector3[] curPts, Vector3 start, Vector3 stepDir)

@@ -129,10 +129,10 @@ public class TerrainEdgeGen : MonoBehaviour
 				pt.y = transform.position.y;
 				Debug.DrawLine(pt, hit.point, Color.red);
 			}
-			float margin = 0.01f;
+			float margin = 0.1f;
 			rayStart += dir * raySpacing;
-			rayStart.x = Mathf.Clamp(rayStart.x, margin, originX + mTerrainSize+ margin);
-			rayStart.z = Mathf.Clamp(rayStart.z, margin, originZ + mTerrainSize+ margin);
+			rayStart.x = Mathf.Clamp(rayStart.x, originX + margin, originX + mTerrainSize - margin);
+			rayStart.z = Mathf.Clamp(rayStart.z, originZ + margin, originZ + mTerrainSize - margin);
 		}		
 	}
 }
