@@ -109,6 +109,11 @@ public class ComponentTests
 		Set(forest.AddComponent<BillboardGroupAssign>(), "mBillboardPrefab", billTemplate.gameObject);
 		forest.SetActive(true);
 		Engine.Step();
+		// Hidden and shown again, the forest keeps one billboard and one LOD group per tree.
+		forest.SetActive(false);
+		forest.SetActive(true);
+		Assert.Single(forest.GetComponentsInChildren<Billboard>());
+		Assert.Single(tree.GetComponents<LODGroup>());
 		Billboard bill = tree.GetComponentInChildren<Billboard>();
 		Renderer billRend = bill.renderer;
 
@@ -129,9 +134,11 @@ public class ComponentTests
 		Assert.Equal(1, group.forcedLOD);
 
 		// A soldier's mesh animation: each level on its own clock, looping to loopStartFrame; a new
-		// state starts its clip over, and one that does not loop stays on its last frame.
+		// state starts its clip over, and one that does not loop stays on its last frame. A state
+		// type name that does not resolve is only logged.
 		GameObject soldier = Inactive("soldier", Vector3.zero);
 		AnimMeshLODBase anim = soldier.AddComponent<AnimMeshLODBase>();
+		Set(anim, "mType", "SOLDIER_STATE");
 		MeshFilter high = MeshObject("high", Vector3.one).GetComponent<MeshFilter>();
 		MeshFilter low = MeshObject("low", Vector3.one).GetComponent<MeshFilter>();
 		Set(anim, "mFilter", high);
@@ -234,6 +241,11 @@ public class ComponentTests
 		Assert.True(new Vector3(99.9f, 12f, 99.9f) == mesh.bounds.size);
 		Assert.Equal(Color.red, mesh.colors[1]);
 		Assert.Same(mat, edge.renderer.sharedMaterial);
+		// Disabled and enabled again, it keeps its one filter and the wall it built.
+		gen.enabled = false;
+		gen.enabled = true;
+		Assert.Single(edge.GetComponents<MeshFilter>());
+		Assert.Same(mesh, edge.GetComponent<MeshFilter>().sharedMesh);
 
 		Texture2D grey = new Texture2D(2, 2);
 		grey.SetPixels(Array.ConvertAll(new Color[4], c => new Color(0.5f, 0.5f, 0.5f, 0.5f)));
@@ -270,6 +282,12 @@ public class ComponentTests
 		Assert.Equal(205, pixellate.mCellCount);
 		Assert.Equal(CameraClearFlags.Skybox, uiCam.clearFlags);
 		Assert.True(trans.transform.localScale.y > 0.99f);
+		// Started while its object is inactive, it shows the object and runs out.
+		trans.gameObject.SetActive(false);
+		trans.StartTransition(false);
+		Assert.True(pixellate.enabled);
+		Frames.Until(() => !pixellate.enabled, 2f, "pixellate out");
+		Assert.Equal(5, pixellate.mCellCount);
 
 		// A notice label pops, holds, fades out and is put away.
 		GameObject lblGo = new GameObject("lbl");
@@ -328,6 +346,45 @@ public class ComponentTests
 			timer.Update();
 		}
 		Assert.Equal(new[] { 2, 1, 0 }, ticks);
+	}
+
+	[Fact]
+	public void TweensLoopPingPongAndStartDoneWhenTold()
+	{
+		// A looping ping-pong goes out and back every cycle: 1.5 cycles in, it is out again.
+		Tween ping = new Tween(1f, true, Tween.TYPE.PING_PONG);
+		ping.Update(1f);
+		ping.Update(0.5f);
+		Assert.Equal(1f, ping.curRatio, 3);
+		Assert.Equal(1f, new Tween(1f, false, Tween.TYPE.LINEAR, true).curRatio);
+	}
+
+	[Fact]
+	public void TheCursorFollowsTheMouseAndAStrokeEndsAtItsNewestPoint()
+	{
+		// A cursor sprite that the scene holds shown follows the mouse before any image is set.
+		Camera uiCam = new GameObject("uiCam").AddComponent<Camera>();
+		uiCam.orthographic = true;
+		GameObject cursorGo = Inactive("cursor", Vector3.zero);
+		CursorOB2 cursor = cursorGo.AddComponent<CursorOB2>();
+		tk2dSprite sprite = new GameObject("mSpriteCursor").AddComponent<tk2dSprite>();
+		sprite.transform.parent = cursorGo.transform;
+		Set(cursor, "mSpriteCursor", sprite);
+		Set(cursor, "mUiCam", uiCam);
+		cursorGo.SetActive(true);
+		Input.SetMouse(new Vector3(100f, 50f, 0f), false);
+		Engine.Step();
+		Vector3 p = uiCam.ScreenToWorldPoint(new Vector3(100f, 50f, 0f));
+		Assert.True(new Vector2(p.x, p.y + 0.1f) == (Vector2)sprite.transform.position);
+
+		// The lasso's stroke: its points run from the start to the newest recorded move.
+		MainCamera(Vector3.zero, Quaternion.identity);
+		LineDraw2D line = new GameObject("line").AddComponent<LineDraw2D>();
+		Engine.Step();
+		line.DrawStart(new Vector2(10f, 10f));
+		line.Draw(new Vector2(100f, 10f));
+		line.Draw(new Vector2(100f, 100f));
+		Assert.Equal(new[] { new Vector2(10f, 10f), new Vector2(100f, 10f), new Vector2(100f, 100f) }, line.ptsCur);
 	}
 
 	[Fact]
