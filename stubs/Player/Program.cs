@@ -22,7 +22,7 @@ static class Program
 	const string HELP = "tap, hold, type, drag, touch, two, wait, look, quit";
 
 	/// <summary>The save file: the game server's accounts and the PlayerPrefs.</summary>
-	static readonly string SAVE = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "IslandRTS", "save.json");
+	static readonly string SAVE = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "IslandRTS", "save.json");
 
 	class Save
 	{
