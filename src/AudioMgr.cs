@@ -45,6 +45,11 @@ public abstract class AudioMgr<T, U> : MonoBehaviour {
 	public void Play(U bgmId, float fadeInDur = 0f){
 		AudioClip clip = BgmGet(bgmId);
 		
+		// A fade still running is stopped at full volume, so it cannot swap the clip or the volume
+		// back later.
+		StopAllCoroutines();
+		audioSrcBgm.volume = mBgmVol;
+		
 		// Asking for the track already on the source does nothing.
 		if(clip == audioSrcBgm.clip)
 			return;
@@ -103,6 +108,7 @@ public abstract class AudioMgr<T, U> : MonoBehaviour {
 	
 	//フェードアウトの呼び出し fadeOutDur
 	public void FadeOut(float duration){
+		StopAllCoroutines();
 		StartCoroutine(OnFadeOut(duration));
 	}
 	

@@ -87,7 +87,8 @@ public sealed class AudioMgrOB2 : AudioMgr<SFX, BGM> {
 	}
 
 	protected override AudioClip BgmGet(BGM bgmId){
-		return mClipsBgm[(int)bgmId];
+		// NONE has no clip: playing it silences the music.
+		return bgmId == BGM.NONE ? null : mClipsBgm[(int)bgmId];
 	}
 
 	public override void Play(SFX sfxId){

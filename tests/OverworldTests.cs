@@ -99,6 +99,23 @@ public class OverworldTests
 	}
 
 	[Fact]
+	public void HomeTakenBeforeTheOverworldMusicHasFadedInPlaysTheBaseMusicAndNoneSilencesIt()
+	{
+		LogIn(0, 5, 500);
+		Open();
+		Frames.Until(() => !SceneMgr.Instance.isTransitioning, 3f, "fade in");
+		Tap("mBtnContainer/IslandMy");
+		Frames.Until(() => Application.loadedLevelName == "SceneRTSGameDefense", 3f, "home base");
+		Frames.RunSeconds(6f);
+		AudioSource music = AudioMgrOB2.Instance.GetComponent<AudioSource>();
+		Assert.Equal("BATTLE", music.clip.name);
+		Assert.Equal(0.25f, music.volume);
+
+		AudioMgrOB2.Instance.Play(BGM.NONE);
+		Assert.Null(music.clip);
+	}
+
+	[Fact]
 	public void AChosenMissionIsTheOnePlayedWithItsLayoutAndRewards()
 	{
 		LogIn(0, 5, 500);

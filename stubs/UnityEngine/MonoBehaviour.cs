@@ -52,6 +52,11 @@ namespace UnityEngine
 			if (routine != null && mCoroutines.Contains(routine)) Engine.StopCoroutine(routine);
 		}
 
+		public void StopAllCoroutines()
+		{
+			foreach (Coroutine c in mCoroutines.ToArray()) Engine.StopCoroutine(c);
+		}
+
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
