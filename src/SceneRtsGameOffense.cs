@@ -404,7 +404,7 @@ public class SceneRtsGameOffense : SceneRtsGameBase
         {
             OverworldSceneGo();
         }
-        else
+        else if(mState.curState == STATE.StateGame)
         {
             mState.nextState = STATE.StateRetreat;
         }

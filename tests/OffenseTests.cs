@@ -115,8 +115,13 @@ public class OffenseTests
 		Deploy(UNITS.INFANTRY, new Vector3(300, 0, 0));
 		Kill(Units(FACTION.OFFENSE)[0]);
 		Frames.Run(2);
-		if (army > 1) Engine.FindPath(ROOT + "mBtnEndGame").GetComponent<tk2dUIItem>().Tap();
+		tk2dUIItem endGame = Engine.FindPath(ROOT + "mBtnEndGame").GetComponent<tk2dUIItem>();
+		if (army > 1) endGame.Tap();
 		Frames.Until(() => Title() == title, 5f, title);
+		// the end button, pressed again with the summary open, retreats no more
+		endGame.Tap();
+		Frames.Run(2);
+		Assert.Equal(title, Title());
 
 		// mAtkLost: rp -(5 * 10 / 40); mDefWon: rp 5 * 10 / 40 floored at 1, xp 10, vp 0 and the bonus 25 / 2
 		Assert.Equal(new[] { 500, 9, 0 }, new[] { me.vp, me.rep, me.exp });
