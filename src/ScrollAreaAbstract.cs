@@ -81,8 +81,7 @@ public abstract class ScrollAreaAbstract <T> : MonoBehaviour where T : Component
     }
 
     /// <summary>
-    /// Destroys the children but leaves mContents and mContentH as they are unless a subclass
-    /// clears them in OnClear.
+    /// Destroys the children and empties the list, so the next entry starts at the top with index 0.
     /// </summary>
     public void ClearAll()
     {
@@ -90,6 +89,8 @@ public abstract class ScrollAreaAbstract <T> : MonoBehaviour where T : Component
         { 
             Object.Destroy(child.gameObject);
         }
+        mContents.Clear();
+        mContentH = 0;
 
         OnClear();
     }

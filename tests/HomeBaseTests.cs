@@ -346,6 +346,7 @@ public class HomeBaseTests
 		Tap("mWndDefLog/CLEAR");
 		Assert.Empty(acc.logs);
 		Assert.True(Find("mWndDefLog/mLblEmpty").activeSelf);
+		Assert.Equal(0, Find("mWndDefLog/mScrollArea").GetComponent<ScrollAreaDefenseLog>().entryCount);
 	}
 
 	[Fact]
