@@ -274,6 +274,7 @@ public class SceneRtsTutorialOffense : SceneRtsGameBase
 		{
 			yield return new WaitForEndOfFrame();
 		}
+		mBtnTrainOff.OnClick -= OnWndOpen;
 		
 		// wait for a unit to be added
 		mLblMsg.ContentSet("Now press the unit to add to your attack force.", 0.3f);
@@ -525,6 +526,7 @@ public class SceneRtsTutorialOffense : SceneRtsGameBase
 		{
 			yield return new WaitForEndOfFrame();
 		}
+		mBtnTrainOff.OnClick -= OnWndOpen;
 		
 		mLblMsg.ContentSet("Now press " + MULTI_UNIT_COUNT + " times to add " + MULTI_UNIT_COUNT +" units" +
 			" to your attack force.", 0.3f);
@@ -596,7 +598,9 @@ public class SceneRtsTutorialOffense : SceneRtsGameBase
 		mLblMsg.ContentSet(mainHeading, 0.3f);
 		Action<int> OnMultiSelect = delegate(int selected)
 		{
-			if(selected == MULTI_UNIT_COUNT)
+			// All the deployed units, as the path step demands: the survivor of the first attack
+			// and the new ones.
+			if(selected == mUnitDeployed)
 			{
 				seqDone = true;
 			}

@@ -181,10 +181,12 @@ public class TutorialTests
 		foreach (Vector3 spot in spots) Deploy(R + "mPanelUnit/mContainer/INFANTRY", spot);
 		Frames.RunSeconds(1f);
 		Assert.Equal(4, Object.FindObjectsOfType<UnitBase>().Count(u => u.faction == FACTION.OFFENSE));
-		// a loop drawn round the three new units selects them
-		Vector3 mid = new Vector3(300, 0, -70);
-		Fingers(Scr(mid + new Vector3(90, 0, 0)));
-		for (int i = 0; i <= 40; i++) Fingers(Scr(mid + Quaternion.Euler(0, 9 * i, 0) * new Vector3(90, 0, 0)));
+		// a loop drawn round all four, the survivor of the first attack too, selects them
+		Vector2[] pts = Object.FindObjectsOfType<UnitBase>().Where(u => u.faction == FACTION.OFFENSE).Select(u => Scr(u.position)).ToArray();
+		Vector2 lo = new Vector2(pts.Min(p => p.x), pts.Min(p => p.y)), hi = new Vector2(pts.Max(p => p.x), pts.Max(p => p.y));
+		Vector2 m = new Vector2(40, 40);
+		Vector2[] box = { lo - m, new Vector2(hi.x + 40, lo.y - 40), hi + m, new Vector2(lo.x - 40, hi.y + 40), lo - m };
+		for (int i = 0; i <= 40; i++) Fingers(i == 40 ? box[4] : Vector2.Lerp(box[i / 10], box[i / 10 + 1], i % 10 / 10f));
 		Lift();
 		Frames.Run(3);
 		UnitBase lead = Object.FindObjectsOfType<UnitBase>().Where(u => u.faction == FACTION.OFFENSE).OrderBy(u => u.position.z).First();
