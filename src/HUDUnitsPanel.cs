@@ -192,8 +192,8 @@ public class HUDUnitsPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Animates y from startY toward endPosY along mCurve and never snaps to the end value. The inv
-    /// argument is not used.
+    /// Animates y from startY toward endPosY along mCurve and ends on endPosY. The inv argument is
+    /// not used.
     /// </summary>
     IEnumerator PanelMove(Transform itm, float startY, float endPosY, float vel, bool inv)
     {
@@ -208,5 +208,6 @@ public class HUDUnitsPanel : MonoBehaviour
             curveRatio += vel * Time.smoothDeltaTime;
             yield return new WaitForEndOfFrame();
         }
+        itm.localPosition = startPos + new Vector3(0, offset, 0);
     }
 }

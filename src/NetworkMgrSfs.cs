@@ -342,7 +342,8 @@ public class NetworkMgrSfs : NetworkMgrOB2
         Debug.Log("Login Successful - User name --> " + user.Name
             + " ACC_ID:" + mAccountId);
 
-        // Send KAB Every 10sec
+        // Send KAB Every 10sec; a new login replaces the beacon of the last one.
+        CancelInvoke("KeepAliveBeaconSend");
         InvokeRepeating("KeepAliveBeaconSend", 0.0f, 10.0f);
 
         OnLogin(true, status);

@@ -191,6 +191,9 @@ public class RtsHudSandbox : MonoBehaviour
         mPanelUnitsTop.gameObject.SetActive(curToggle.IsOn);
 
         mLblSandbox.text = curToggle.IsOn? "PlaceEnemyOn":"PlaceEnemyOff";
+
+        if(mOnToggleSandboxMode != null) 
+            mOnToggleSandboxMode(curToggle.IsOn);
     }
 
     void OnBtnOverworldClicked()

@@ -697,7 +697,7 @@ public class SceneRtsGameDefense : SceneRtsGameBase {
         mBtnRescHQVp.resourcesCap = UnitHQ.VpGenerateCapGet(lvl);
         PlayerInfo info = GlobalDataGame.Instance.playerInfoMine;
         mHud.barVp.cap = UnitHQ.VpStoreCapGet(lvl);
-        mHud.barXp.cap = info.expLvlNext - info.expLvlCur;
+        mHud.barXp.cap = (lvl < PlayerInfo.levelMax) ? info.expLvlNext - info.expLvlCur : info.expLvlCur;
         // The argument is not read there. The bar is redrawn from expFromLvlCur.
         OnPlayerExpUpdate(info.expLvlCur);
 

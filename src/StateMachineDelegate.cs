@@ -34,7 +34,7 @@ public class StateMachineDelegate<T>
 		{
 			int intVal = (int)(object)value;
 			// Only logs; an out-of-range value is still stored and faults in Update.
-			if(intVal < 0 || intVal > mStateList.Length)
+			if(intVal < 0 || intVal >= mStateList.Length)
 			{
 				Debug.LogError("INVALID STATE IDX!!");
 			}
@@ -51,7 +51,7 @@ public class StateMachineDelegate<T>
 	public void StatePush(T curState, StateDelegate onEnter, StateDelegate onUpdate, StateDelegate onExit)
 	{
 		int intVal = (int)(object)curState;
-		if(intVal < 0 || intVal > mStateList.Length)
+		if(intVal < 0 || intVal >= mStateList.Length)
 		{
 			Debug.LogError("INVALID STATE IDX!!");
 		}

@@ -135,6 +135,8 @@ public class WndModal : MonoBehaviour {
 
 			if (mModalList.Count > 0) {
 				parentModal = mModalList.Peek();
+				// The window now under the top is the one TintSet dims.
+				mCurModal = mModalList.Skip(1).FirstOrDefault();
 				mOverlayPlane.localPosition = new Vector3(0, 0, parentModal.mOriPosLocal.z+OVERLAY_OFFSET_Z);
 			}
 		}
