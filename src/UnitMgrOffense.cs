@@ -179,7 +179,7 @@ public sealed class UnitMgrOffense : MonoBehaviour
 	{
 		// Reset each time; only an air lead unit sets a non-zero offset below.
 		mPathDrafter.YOffset = 0f;
-		bool landUnit = true;
+		bool airUnitsOnly = true;
 		PathDrafter.PATH_EVAL pathEval = PathDrafter.PATH_EVAL.UNWALKABLE_NODE;
 
 		//Stop all selected unit
@@ -190,11 +190,11 @@ public sealed class UnitMgrOffense : MonoBehaviour
 			curUnit.TargetSeek(null);
 			curUnit.Stop();
 
-			// landUnit stays true only if every selected unit is air, which lets the path ignore
+			// airUnitsOnly stays true only if every selected unit is air, which lets the path ignore
 			// walkable nodes and only stay inside the graph bounds; sea units trimmed below from a
 			// group not led by one do not count.
-			if(landUnit && curUnit.tag != "UNIT_AIR" && (curUnit.tag != "UNIT_SEA" || mUnitSelected.tag == "UNIT_SEA"))
-				landUnit = false;	
+			if(airUnitsOnly && curUnit.tag != "UNIT_AIR" && (curUnit.tag != "UNIT_SEA" || mUnitSelected.tag == "UNIT_SEA"))
+				airUnitsOnly = false;	
 		}		
 
 		if(mUnitSelected.tag == "UNIT_AIR")
@@ -209,7 +209,7 @@ public sealed class UnitMgrOffense : MonoBehaviour
 			mPathDrafter.YOffset = groundScrnPos.y - unitAirScrnPos.y;
 		}
 
-		if(landUnit)
+		if(airUnitsOnly)
 			pathEval = PathDrafter.PATH_EVAL.GRAPH_BOUND;
 
 		string removedGroupTag;
