@@ -8,9 +8,8 @@ class UnitDeployHelper : DeployHelper<UNITS>
 {
     public UnitDeployHelper()
     {
-        // Slot array sized for 21 unit types; indexing by a UNITS value beyond this range would
-        // throw.
-        mDeployed = new int[21];
+        // One slot per unit type; indexing by a UNITS value beyond this range would throw.
+        mDeployed = new int[(int)UNITS.MAX];
     }
 
     protected override int VpCostGet(UNITS type)
