@@ -298,8 +298,7 @@ public class RtsUnitFacade : MonoBehaviour
 	
 	public UnitBase UnitCreate(UNITS unit, int unitLvl, FACTION unitFaction, Vector3 startPos)
 	{
-		UnitBase createdUnit = mUnitMgrCollection.UnitCreate(unit, unitLvl, unitFaction, startPos, mFactionPlayer);
-		return createdUnit;
+		return mUnitMgrCollection.UnitCreate(unit, unitLvl, unitFaction, startPos, mFactionPlayer);
 	}
 	
 	// for defense
@@ -330,8 +329,7 @@ public class RtsUnitFacade : MonoBehaviour
 	public UnitStructure StructureCreate(STRUCTURES type, int lvl, Vector3 pos, Vector3 rot)
 	{
 		// Structures are always created on the defense side.
-		UnitStructure curStruct = mStructureCollection.StructureCreate(type, lvl, FACTION.DEFENSE, pos, rot, mFactionPlayer);
-		return curStruct;
+		return mStructureCollection.StructureCreate(type, lvl, FACTION.DEFENSE, pos, rot, mFactionPlayer);
 	}
 	
 	public void StructureHQSetup(int lvl)

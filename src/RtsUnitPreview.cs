@@ -136,9 +136,7 @@ public class RtsUnitPreview : MonoBehaviour
                 IsValid(true);
             }
 
-            Vector3 unitMin = hit.point;
-
-            mUnitPreviewCur.position = unitMin;
+            mUnitPreviewCur.position = hit.point;
         }
         else
         {

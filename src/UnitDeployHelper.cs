@@ -14,8 +14,7 @@ class UnitDeployHelper : DeployHelper<UNITS>
 
     protected override int VpCostGet(UNITS type)
     {
-        GlobalDataGame glblDataGame = GlobalDataGame.Instance;
-        return glblDataGame.MyUnitAttrCur(type).mUnitCost;
+        return GlobalDataGame.Instance.MyUnitAttrCur(type).mUnitCost;
     }
 
     protected override int TotalUnitGet(UNITS type)

@@ -174,9 +174,7 @@ public class UnitInfantrySquad : UnitSteerLand
             float angleToTarget = Vector3.Angle(mTransform.forward, distToTarget);
             if (angleToTarget < 75f)
             {
-                Transform tmpTarget = mTargetRangeChk.targetCurInRange;
-
-                mShooter.target = tmpTarget;
+                mShooter.target = mTargetRangeChk.targetCurInRange;
             }
             else
             {
@@ -316,8 +314,7 @@ public class UnitInfantrySquad : UnitSteerLand
         for (int i = 0; i < mInfantries.Length; i++)
         {
             if(mInfantries[i] == null) { continue; }
-            UnitInfantry soldier = mInfantries[i];
-            soldier.ShootStop();
+            mInfantries[i].ShootStop();
         }
     }
 

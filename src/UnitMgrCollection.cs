@@ -151,11 +151,8 @@ public sealed class UnitMgrCollection : MonoBehaviour
 
         if (Physics.Raycast(touchRay, out singleHit, float.PositiveInfinity, mask.value))
         {
-            var collider = singleHit.collider;
             // May return null if the hit collider has no component of type T.
-            var rtsObjCur = collider.GetComponent<T>();
-
-            return rtsObjCur;
+            return singleHit.collider.GetComponent<T>();
         }
 
         return null;
@@ -203,8 +200,7 @@ public sealed class UnitMgrCollection : MonoBehaviour
 
     private void OnRtsObjectDestroyed(AbstractRTSObject rtsObj)
     {
-        var curUnit = (UnitBase)rtsObj;
-        UnitDestroy(curUnit);
+        UnitDestroy((UnitBase)rtsObj);
     }
     #endregion
 }

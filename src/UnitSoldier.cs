@@ -125,10 +125,8 @@ public abstract class UnitSoldier : UnitSteerLand
 
     protected bool IsStationary()
     {
-        float speedCur = mAgentSteer.speedCur;
         // Stationary means below a tenth of max speed, e.g. under 0.5 with a max of 5.
-        bool isStationary = speedCur < (0.1f * mAgentSteer.speedMax);
-        return isStationary;
+        return mAgentSteer.speedCur < (0.1f * mAgentSteer.speedMax);
     }
 
     protected virtual void StationaryLookDirEval(bool isStationary)
