@@ -243,7 +243,7 @@ public class RtsUnitFacade : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Never subscribed in the shown code, so HQ handlers are not removed here.
+	/// Never subscribed, so HQ handlers are not removed here.
 	/// </summary>
 	void OnStructureDestroy(UnitStructure curStruct)
 	{
