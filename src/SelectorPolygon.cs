@@ -46,8 +46,8 @@ public class SelectorPolygon<T> : AbstractGroupSelector<T> where T:ISelectable
 				continue;
 			}
 			
-			Vector2 curItmWorldPos = Camera.main.WorldToScreenPoint(eachItm.position);
-			bool inPolyRes = Util.IsPointInPolygon(shapePts,curItmWorldPos);
+			Vector2 curItmScreenPos = Camera.main.WorldToScreenPoint(eachItm.position);
+			bool inPolyRes = Util.IsPointInPolygon(shapePts,curItmScreenPos);
 
 			if(inPolyRes)
 			{

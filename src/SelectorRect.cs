@@ -60,10 +60,10 @@ public class SelectorRect<T> : AbstractGroupSelector<T> where T:ISelectable
 				continue;
 			}
 
-			Vector2 curItmWorldPos = Camera.main.WorldToScreenPoint(eachItm.position);
-			curItmWorldPos.y = Screen.height - curItmWorldPos.y;
+			Vector2 curItmScreenPos = Camera.main.WorldToScreenPoint(eachItm.position);
+			curItmScreenPos.y = Screen.height - curItmScreenPos.y;
 
-			if(mRect.Contains(curItmWorldPos))
+			if(mRect.Contains(curItmScreenPos))
 			{
 				ItmAdd(eachItm);
 			}
