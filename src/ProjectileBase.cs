@@ -176,10 +176,10 @@ public abstract class ProjectileBase : MonoBehaviour, IPooledObject<ProjectileBa
 	public void ParticleShow( Vector3 hitPos, Vector3 projectileVel, ObjectPooler<ParticleSystem> particlePool)
 	{
 		if(particlePool == null){return;}
-		ParticleSystem p1 = particlePool.Claim();
-		ParticleShow(hitPos, projectileVel, p1);
+		ParticleSystem particle = particlePool.Claim();
+		ParticleShow(hitPos, projectileVel, particle);
 		// The particle returns to its pool after its duration, so it plays out fully before reuse.
-		particlePool.Release(p1, p1.duration);
+		particlePool.Release(particle, particle.duration);
 	}
 
 
