@@ -1071,8 +1071,7 @@ public class AgentSteer : MonoBehaviour, IHasAgentSteer {
 				if(other == this) {
 						continue;
 				}
-				bool flag = RangeChk(other.position, radius, cosAngle);
-				if(flag && OnAgentChk(other)) {
+				if(RangeChk(other.position, radius, cosAngle) && OnAgentChk(other)) {
 						return true;
 				}
 		}

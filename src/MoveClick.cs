@@ -57,10 +57,8 @@ public class MoveClick : MonoBehaviour
       }
 
       if ( Input.GetMouseButtonUp( 0 ) ) {
-         Vector3 vec3Pos = Input.mousePosition;
-
          RaycastHit rayHit;
-         Ray ray = Camera.main.ScreenPointToRay( vec3Pos );
+         Ray ray = Camera.main.ScreenPointToRay( Input.mousePosition );
          // Clicks farther than 50 units along the ray are ignored.
          if ( !Physics.Raycast( ray, out rayHit, 50.0f ) )
             return;

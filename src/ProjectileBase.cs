@@ -163,8 +163,7 @@ public abstract class ProjectileBase : MonoBehaviour, IPooledObject<ProjectileBa
 
 	public void ParticleShow( Vector3 hitPos, Vector3 projectileVel, ParticleSystem curParticle )
 	{
-		Transform transPar = curParticle.transform;
-		transPar.position = hitPos;
+		curParticle.transform.position = hitPos;
 		curParticle.gameObject.SetActive(true);
 		curParticle.Clear();
 		// Clear plus Simulate(0) with restart resets a reused system, so nothing from its last use

@@ -118,8 +118,7 @@ public class SteerPath
 		Vector3 normalPoint = Util.VectorNormalPtGet( curPos, curPt, nextPt, -1f);
 		Vector3 l_norm = line.normalized;
 		float projLength = Vector3.Dot( l_norm, (normalPoint - curPt));
-		Vector3 vector_p     = l_norm * projLength;
-		Vector3 nearestPoint = vector_p;
+		Vector3 nearestPoint = l_norm * projLength;
 		
 		
 		

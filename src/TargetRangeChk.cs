@@ -277,9 +277,7 @@ public class TargetRangeChk : MonoBehaviour
 			targetsInRange[currentTarget] = dist;
         }
 
-		Transform target = closestIdx == -1 ? null : colliders[closestIdx].transform;
-
-        return target;
+		return closestIdx == -1 ? null : colliders[closestIdx].transform;
     }
 
     Transform TargetEvalFurtherest(Collider[] colliders, Dictionary<Transform, float> targetsInRange)
@@ -311,9 +309,7 @@ public class TargetRangeChk : MonoBehaviour
 			targetsInRange[currentTarget] = dist;
         }
 
-		Transform target = furthestIdx == -1 ? null : colliders[furthestIdx].transform;
-
-        return target;
+		return furthestIdx == -1 ? null : colliders[furthestIdx].transform;
     }
     
     Transform LineOfSightChk(Transform[] sortedTargets)
