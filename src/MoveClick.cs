@@ -63,7 +63,7 @@ public class MoveClick : MonoBehaviour
          if ( !Physics.Raycast( ray, out rayHit, 50.0f ) )
             return;
 
-         if ( !(bool)rayHit.transform )
+         if ( !rayHit.transform )
             return;
 
          if ( mCheckPath ) {
