@@ -9,8 +9,8 @@ class StructureDeployHelper : DeployHelper<STRUCTURES>
 {
     public StructureDeployHelper()
     {
-        // Only two structure slots; STRUCTURES values used as indices must stay below 2.
-        mDeployed = new int[2];
+        // One slot per structure type; STRUCTURES values used as indices must stay below MAX.
+        mDeployed = new int[(int)STRUCTURES.MAX];
     }
 
     protected override int VpCostGet(STRUCTURES type)
