@@ -42,11 +42,11 @@ public class HUDUnitsPanel : MonoBehaviour
     /// Sized for unit enum values 0 to 20; a button whose unitType casts past 20 throws in Awake.
     /// Unfilled slots stay null and every lookup skips them.
     /// </summary>
-    private HUDUnitBtn[] mBtns = new HUDUnitBtn[21];
+    private HUDUnitBtn[] mBtns = new HUDUnitBtn[(int)UNITS.MAX];
     /// <summary>
     /// Holds structure enum values 0 and 1 only, by the same indexing rule as the unit buttons.
     /// </summary>
-    private HUDBtnDeploy<STRUCTURES>[] mBtnStructs = new HUDBtnDeploy<STRUCTURES>[2];
+    private HUDBtnDeploy<STRUCTURES>[] mBtnStructs = new HUDBtnDeploy<STRUCTURES>[(int)STRUCTURES.MAX];
     private float mContainerUndockedPosY, mBtnShowUndockedPosY;
     [SerializeField]
     private float mContainerDockedPosY;

@@ -14,11 +14,10 @@ public class RtsStateOffense
 	private RtsUnitFacade mRtsUnitFacade;
 	
 	/// <summary>
-	/// Indexed by the UNITS enum value, so the length 21 must cover every UNITS value used here; a
-	/// larger value throws out of range.
+	/// Indexed by the UNITS enum value, one entry per unit type; a larger value throws out of range.
 	/// </summary>
-	private int[] mUnitDeployed = new int[21];
-	private int[] mUnitCasualty = new int[21];
+	private int[] mUnitDeployed = new int[(int)UNITS.MAX];
+	private int[] mUnitCasualty = new int[(int)UNITS.MAX];
 	
 	private UnitAirStrike mAirStrikeCur;
 	
@@ -126,7 +125,7 @@ public class RtsStateOffense
 	{
 		// Writes losses back into the config by subtracting them, so calling this twice removes
 		// them twice.
-		for(int i=0; i < 21; i++)
+		for(int i=0; i < (int)UNITS.MAX; i++)
 		{
 			mCfgDeployOffense.UnitCountUpdate((UNITS)i, -mUnitCasualty[i]);
 		}

@@ -33,7 +33,7 @@ public class SceneOffenseExtMission : SceneRtsGameOffense.SceneExtension
         mCfgMission = GlobalDataGame.Instance.cfgMissionContent;
 
         mDeployInfo = new CfgUnitDeployInfo();
-        for(int i = 0; i < 21; i++)
+        for(int i = 0; i < (int)UNITS.MAX; i++)
         {
             mDeployInfo.UnitCountSet((UNITS)i, mCfgMission.mAdditionalUnits[i]);
         }

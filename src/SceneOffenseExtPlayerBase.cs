@@ -109,7 +109,7 @@ public class SceneOffenseExtPlayerBase : SceneRtsGameOffense.SceneExtension
         PlayerGameInfo mineInfo = gameData.playerGameInfoMine;
 
         int oppBonusVp = 0;
-        for( int i = 0; i < 21; i++)
+        for( int i = 0; i < (int)UNITS.MAX; i++)
         {
             UNITS unit = (UNITS)i;
 
@@ -159,7 +159,7 @@ public class SceneOffenseExtPlayerBase : SceneRtsGameOffense.SceneExtension
     {
         DefenseLog log = new DefenseLog(oppName, oppLvl, isWin, vp, rp, xp);
 
-        for( int i = 0; i < 21; i++)
+        for( int i = 0; i < (int)UNITS.MAX; i++)
         {
             UNITS unit = (UNITS)i;
 

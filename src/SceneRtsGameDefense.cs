@@ -352,15 +352,14 @@ public class SceneRtsGameDefense : SceneRtsGameBase {
             mDeployStruct.DeployedUpdate(structure.type, 1);
         }
 
-        // Walks enum indices 0..20 for units and 0..1 for structures. Those bounds must match the
-        // UNITS and STRUCTURES enums.
-        for (int idx = 0; idx < 21; ++idx) {
+        // Walks every UNITS value, then every STRUCTURES value.
+        for (int idx = 0; idx < (int)UNITS.MAX; ++idx) {
             UNITS unit = (UNITS)idx;
             mHud.UnitPanelCountSet(unit, mDeployUnitDef.DeployableGet(unit));
             mWndUnitTrainingOff.UnitCountSet(unit, mCfgDeployOffense.UnitCountGet(unit));
             mWndUnitTrainingDef.UnitCountSet(unit, mCfgDeployDefense.UnitCountGet(unit));
         }
-        for (int idx = 0; idx < 2; ++idx) {
+        for (int idx = 0; idx < (int)STRUCTURES.MAX; ++idx) {
             STRUCTURES struc = (STRUCTURES)idx;
             mHud.StructurePanelCountSet(struc, mDeployStruct.DeployableGet(struc));
             mWndUnitTrainingDef.StructureCountSet(struc, mCfgDeployDefense.StructureCountGet(struc));

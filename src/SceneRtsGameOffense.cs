@@ -91,7 +91,7 @@ public class SceneRtsGameOffense : SceneRtsGameBase
         mHud.playerInfo = gameData.playerInfoOpponentCur.info;
 
         CfgUnitDeployInfo cfgDeploy = mSceneExt.unitDeployInfo;
-        for(int i = 0; i < 21; i++)
+        for(int i = 0; i < (int)UNITS.MAX; i++)
         {
             UNITS unit = (UNITS)i;
 

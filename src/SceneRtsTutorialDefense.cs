@@ -46,14 +46,14 @@ public class SceneRtsTutorialDefense  : SceneRtsGameBase
         mWndTrainingDef.Init();
         // Every unit type in the first 21 values is locked except infantry, so infantry is the
         // only unit the window offers during the tutorial.
-        for (int i = 0; i < 21; ++i)
+        for (int i = 0; i < (int)UNITS.MAX; ++i)
         {
             UNITS unit = (UNITS)i;
             bool isLocked = unit != UNITS.INFANTRY ? true : false;
             mWndTrainingDef.UnitLockSet(unit, isLocked, false);
         }
         // Both of the first two structure types are locked as well.
-        for (int i = 0; i < 2; ++i)
+        for (int i = 0; i < (int)STRUCTURES.MAX; ++i)
         {
             STRUCTURES unit = (STRUCTURES)i;
             mWndTrainingDef.UnitLockSet(unit, true, false);
@@ -376,7 +376,7 @@ public class SceneRtsTutorialDefense  : SceneRtsGameBase
         mPanelUnit.gameObject.SetActive(true);
 
         //reset unit counters
-        for (int i=0; i<21; ++i)
+        for (int i=0; i<(int)UNITS.MAX; ++i)
         {
             UNITS curUnit = (UNITS)i;
             mPanelUnit.UnitCountSet(curUnit, 0);
