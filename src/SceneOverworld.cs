@@ -250,7 +250,7 @@ public class SceneOverworld : MonoBehaviour
     {
         GlobalDataGame inst = GlobalDataGame.Instance;
         PlayerGameInfo confOppInfo = new PlayerGameInfo(
-                                new PlayerInfo(-1, GlobalDataGame.NPCNameGet(mCfgMission.mOpponent), 1000, 2000),
+                                new PlayerInfo(NetworkMgrOB2.ACC_ID_NONE, GlobalDataGame.NPCNameGet(mCfgMission.mOpponent), 1000, 2000),
                                 1000);
         inst.playerInfoOpponentCur = confOppInfo;
         inst.cfgOppUpgradeProgress = mCfgMission.mUpgradeProgress;
