@@ -26,9 +26,9 @@ public class SceneRtsGameScout : SceneRtsGameBase
         {
             PlayerGameInfo opponent = gdData.playerInfoOpponentCur;
             PlayerGameInfo mine = gdData.playerGameInfoMine;
-            int rtGold, rtGrade, rtNC;
-            Rewards.AtkEvalReward(mine, opponent, out rtGold, out rtGrade, out rtNC);
-            mHud.RewardSet(rtGold, rtGrade, rtNC);
+            int rewardRep, rewardVp, rewardXp;
+            Rewards.AtkEvalReward(mine, opponent, out rewardRep, out rewardVp, out rewardXp);
+            mHud.RewardSet(rewardRep, rewardVp, rewardXp);
         }
         
     }
