@@ -42,8 +42,7 @@ public class DialogContent
         get
         {
             // The lines are null, so ContentNext would throw on this entry.
-            DialogContent content = new DialogContent(NPC.ALLY_CRYSTAL, SIDE.LEFT, null);
-            return content;
+            return new DialogContent(NPC.ALLY_CRYSTAL, SIDE.LEFT, null);
         }
     }
 }

@@ -655,8 +655,7 @@ public class SceneRtsTutorialDefense  : SceneRtsGameBase
         // Projects through the main game camera into screen space, then back through the 2D
         // Toolkit camera, giving a position in UI space.
         Vector3 screenPos = Camera.main.WorldToScreenPoint(target + offset);
-        Vector3 uiPos = tk2dCamera.Instance.camera.ScreenToWorldPoint(screenPos);
-        return uiPos;
+        return tk2dCamera.Instance.camera.ScreenToWorldPoint(screenPos);
 	}
 
     void OnBtnSkip()

@@ -920,8 +920,7 @@ public class SceneRtsTutorialOffense : SceneRtsGameBase
 	{
 		// Turns a world point into a point in the UI camera's space by going through screen space.
 		Vector3 screenPos = Camera.main.WorldToScreenPoint(target + offset);
-		Vector3 uiPos = tk2dCamera.Instance.camera.ScreenToWorldPoint(screenPos);
-		return uiPos;
+		return tk2dCamera.Instance.camera.ScreenToWorldPoint(screenPos);
 	}
 	
 	void OnAnyUIComponentDown()
