@@ -250,7 +250,7 @@ public class RtsStateOffense
 			break;
 		}
 		
-		// Always false in the shown code.
+		// Always false: nothing sets it to true.
 		return bExitLoop;
 	}
 	
