@@ -102,8 +102,8 @@ public class WndUnitTraining : WndModalTransitionBase<WndUnitTraining.BTN> {
 	{
 		GlobalDataGame G = GlobalDataGame.Instance;
 
-		// The bounds 21 and 2 must match the array sizes allocated in Init.
-		for (int i = 0; i < 21; ++i)
+		// The bounds UNITS.MAX and STRUCTURES.MAX must match the array sizes allocated in Init.
+		for (int i = 0; i < (int)UNITS.MAX; ++i)
 		{
 			UNITS unitType = (UNITS)i;
 			CfgUnitInfo info = G.UnitInfoGet(unitType);
@@ -112,7 +112,7 @@ public class WndUnitTraining : WndModalTransitionBase<WndUnitTraining.BTN> {
 			bool lockIt = playerInfo.level < info.mPlayerLvlUnlock;
 			UnitLockSet(unitType, lockIt, updateMat);
 		}
-		for (int i = 0; i < 2; ++i)
+		for (int i = 0; i < (int)STRUCTURES.MAX; ++i)
 		{
 			STRUCTURES unitType = (STRUCTURES)i;
 			CfgUnitInfo info = G.StructureInfoGet(unitType);
@@ -233,7 +233,7 @@ public class WndUnitTraining : WndModalTransitionBase<WndUnitTraining.BTN> {
 	{
 		// A button whose enum value is 21 or more would throw here. If two buttons share a type,
 		// only the last is kept in the array, but both stay wired to the events.
-		mBtnUnits = new BtnTrainUnit[21];
+		mBtnUnits = new BtnTrainUnit[(int)UNITS.MAX];
 		// Passing true includes inactive children, so hidden buttons are registered too.
 		BtnTrainUnit[] tmpUnit = GetComponentsInChildren<BtnTrainUnit>(true);
 		foreach (BtnTrainUnit tmp in tmpUnit) {
@@ -243,7 +243,7 @@ public class WndUnitTraining : WndModalTransitionBase<WndUnitTraining.BTN> {
 			tmp.mOnBtnInfoClick += UnitInfoShow;
 			tmp.mOnBtnRemoveClick += UnitRemove;
 		}
-		mBtnStructures = new BtnTrainStructure[2];
+		mBtnStructures = new BtnTrainStructure[(int)STRUCTURES.MAX];
 		BtnTrainStructure[] tmpStruct = GetComponentsInChildren<BtnTrainStructure>(true);
 		foreach (BtnTrainStructure tmp in tmpStruct) {
 			int i = (int)tmp.unitType;

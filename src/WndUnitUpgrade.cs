@@ -25,8 +25,8 @@ public class WndUnitUpgrade : WndModalTransitionBase<WndUnitUpgrade.BTN> {
 	/// Sized for 21 unit types and 2 structure types, because Init stores each button at the index
 	/// of its enum value.
 	/// </summary>
-	BtnUpgradeUnit[]	mBtnUnits = new BtnUpgradeUnit[21];
-	BtnUpgradeStructure[] mBtnStructs = new BtnUpgradeStructure[2];
+	BtnUpgradeUnit[]	mBtnUnits = new BtnUpgradeUnit[(int)UNITS.MAX];
+	BtnUpgradeStructure[] mBtnStructs = new BtnUpgradeStructure[(int)STRUCTURES.MAX];
 	#endregion
 
 	#region methods
@@ -184,14 +184,14 @@ public class WndUnitUpgrade : WndModalTransitionBase<WndUnitUpgrade.BTN> {
 	{
 		GlobalDataGame G = GlobalDataGame.Instance;
 
-		for (int i = 0; i < 21; ++i)
+		for (int i = 0; i < (int)UNITS.MAX; ++i)
 		{
 			UNITS unitType = (UNITS)i;
 			CfgUnitInfo unitInfo = G.UnitInfoGet(unitType);
 			bool lockIt = info.level < unitInfo.mPlayerLvlUnlock;
 			UnitLockSet(unitType, lockIt, updateMat);
 		}
-		for (int i = 0; i < 2; ++i)
+		for (int i = 0; i < (int)STRUCTURES.MAX; ++i)
 		{
 			STRUCTURES unitType = (STRUCTURES)i;
 			CfgUnitInfo unitInfo = G.StructureInfoGet(unitType);
