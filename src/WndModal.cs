@@ -198,7 +198,7 @@ public class WndModal : MonoBehaviour {
 		mOverlayPlane.parent = mTransform.parent;
 		mOverlayPlane.localPosition = new Vector3(0, 0, mOriPosLocal.z+OVERLAY_OFFSET_Z);
 
-		var meshFilt = (MeshFilter)overlay.AddComponent<MeshFilter>();
+		var meshFilt = overlay.AddComponent<MeshFilter>();
 		meshFilt.mesh = mesh;
 
 		// A trigger collider across the full screen catches presses so they do not reach what lies
