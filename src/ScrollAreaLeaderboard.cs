@@ -18,8 +18,7 @@ public class ScrollAreaLeaderboard : ScrollAreaAbstract<PanelLeaderboardInfo>
     /// </summary>
     public void EntrySet(int idx, int rank, PlayerInfo playerInfo)
     {
-        PanelLeaderboardInfo temp = mContents[idx];
-        temp.InfoSet(rank, playerInfo);
+        mContents[idx].InfoSet(rank, playerInfo);
     }
 
     public PanelLeaderboardInfo EntryGet(int idx)
