@@ -41,7 +41,7 @@ public class CfgUnitInfo
     [EnumArrayMap(typeof(UNIT_CATEGORY))]
     [Newtonsoft.Json.JsonProperty(Required = Newtonsoft.Json.Required.Always)]
     [UnityEngine.SerializeField]
-    private DMG_RATING[] mDmgRatings = new DMG_RATING[5];
+    private DMG_RATING[] mDmgRatings = new DMG_RATING[(int)UNIT_CATEGORY.MAX];
     
     public CfgUnitInfo()
     {
@@ -56,7 +56,7 @@ public class CfgUnitInfo
             {
                 mName = "UNIT_DEFAULT",
                 mAttrLvls = new UnitAttr[2],
-                mDmgRatings = new DMG_RATING[5],
+                mDmgRatings = new DMG_RATING[(int)UNIT_CATEGORY.MAX],
                 mDescription = "DESC"
             };
         }

@@ -13,7 +13,7 @@ public class CfgUnitInfoCollection
 {
     [Newtonsoft.Json.JsonProperty(Required = Newtonsoft.Json.Required.Always)]
     [UnityEngine.SerializeField][EnumArrayMap(typeof(UNITS))]
-    private CfgUnitInfo[] mUnitAtts = new CfgUnitInfo[21];
+    private CfgUnitInfo[] mUnitAtts = new CfgUnitInfo[(int)UNITS.MAX];
 
     public CfgUnitInfoCollection()
     {
@@ -78,7 +78,7 @@ public class CfgUnitInfoCollection
     public static string JsonMockupCreate()
     {
         CfgUnitInfoCollection cfg = new CfgUnitInfoCollection();
-        for (int i = 0; i < 21; i++)
+        for (int i = 0; i < (int)UNITS.MAX; i++)
         {
             UNITS cur_unit = (UNITS)i;
             // defaultInfo returns a new object on each read, so every unit gets its own instance

@@ -13,12 +13,12 @@ public class CfgUpgradeProgress
     [Newtonsoft.Json.JsonProperty(Required = Newtonsoft.Json.Required.Always)]
     [EnumArrayMap(typeof(UNITS))]
     [UnityEngine.SerializeField]
-    private int[] mUpgradeLvlsUnit = new int[21];
+    private int[] mUpgradeLvlsUnit = new int[(int)UNITS.MAX];
 
     [EnumArrayMap(typeof(STRUCTURES))]
     [Newtonsoft.Json.JsonProperty(Required = Newtonsoft.Json.Required.Always)]
     [UnityEngine.SerializeField]
-    private int[] mUpgradeLvlsStruct = new int[2];
+    private int[] mUpgradeLvlsStruct = new int[(int)STRUCTURES.MAX];
 
     public CfgUpgradeProgress()
     {
@@ -92,7 +92,7 @@ public class CfgUpgradeProgress
 
             // A saved file with a different unit count is thrown away in favour of defaults, so
             // each unit index stays in range.
-            if (cfg.mUpgradeLvlsUnit.Length != 21)
+            if (cfg.mUpgradeLvlsUnit.Length != (int)UNITS.MAX)
             {
                 return defaultProgress;
             }

@@ -35,10 +35,10 @@ public class DefenseLog
     /// Both counts are indexed by UNITS value and hold 21 entries.
     /// </summary>
     [Newtonsoft.Json.JsonProperty(Required = Newtonsoft.Json.Required.Always)]
-    private int[] mUnitsDeployed = new int[21];
+    private int[] mUnitsDeployed = new int[(int)UNITS.MAX];
 
     [Newtonsoft.Json.JsonProperty(Required = Newtonsoft.Json.Required.Always)]
-    private int[] mUnitsDestroyed = new int[21];
+    private int[] mUnitsDestroyed = new int[(int)UNITS.MAX];
 
     /// <summary>
     /// Used by the JSON reader; the name given here is replaced by the stored value.
