@@ -99,11 +99,9 @@ public sealed class AudioMgrOB2 : AudioMgr<SFX, BGM> {
 			return;
 		}
 
-		int val = 1;
-		
 		// Values up to 1 go to the looping sounds, where only MACHINE_GUN and M16 are handled;
 		// higher values play once from mClips.
-		if(sfxValue > val){
+		if(sfxValue > 1){
 			mAudioSrcOnShot.PlayOneShot(mClips[sfxValue]);
 		}else{
 			switch(sfxId){
