@@ -95,13 +95,13 @@ public sealed class AudioMgrOB2 : AudioMgr<SFX, BGM> {
 		int sfxValue = (int)sfxId;
 		
 		// -1 means no sound.
-		if(sfxValue == -1){
+		if(sfxValue == (int)SFX.NONE){
 			return;
 		}
 
 		// Values up to 1 go to the looping sounds, where only MACHINE_GUN and M16 are handled;
 		// higher values play once from mClips.
-		if(sfxValue > 1){
+		if(sfxValue > (int)SFX.M16){
 			mAudioSrcOnShot.PlayOneShot(mClips[sfxValue]);
 		}else{
 			switch(sfxId){
