@@ -78,7 +78,7 @@ public class NetworkMgrSfs : NetworkMgrOB2
         SfsInit();
         mSignInId = signInId;
 
-        mSfs.Connect("game-server.example", 9933);
+        mSfs.Connect("game-server.example", GameDefs.SERVER_PORT);
         print("SIGN IN:" + mSignInId);
     }
 
@@ -324,7 +324,7 @@ public class NetworkMgrSfs : NetworkMgrOB2
         try
         {
             mAccountId = data.GetInt("accId");
-            if (mAccountId != -1)
+            if (mAccountId != ACC_ID_NONE)
             {
                 name = data.GetUtfString("playerName");
                 exp = data.GetInt("exp");
