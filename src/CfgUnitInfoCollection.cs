@@ -88,7 +88,6 @@ public class CfgUnitInfoCollection
             cfg.UnitInfoSet(cur_unit, content);
         }
         
-        string ret = cfg.JsonSerialize();
-        return ret;
+        return cfg.JsonSerialize();
     }
 }

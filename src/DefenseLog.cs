@@ -132,8 +132,7 @@ public class DefenseLog
         get
         {
             // A placeholder record: a win at level 1 with zero rewards.
-            DefenseLog log = new DefenseLog("John Doe", 1, true, 0, 0, 0);
-            return log;
+            return new DefenseLog("John Doe", 1, true, 0, 0, 0);
         }
     }
 

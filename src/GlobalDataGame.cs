@@ -184,8 +184,7 @@ public sealed class GlobalDataGame : MonoBehaviour
     {
         get
         {
-            PlayerGameInfo info = new PlayerGameInfo(mPlayerInfoMy, mVictoryPts);
-            return info;
+            return new PlayerGameInfo(mPlayerInfoMy, mVictoryPts);
         }
     }
 

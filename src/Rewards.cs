@@ -113,8 +113,7 @@ public static class Rewards
 		// Parameters are written into a shared static expression on every call. The formula sees
 		// only unitCost.
 		mExpressionBonusUnitDestroyed.Parameters["unitCost"] = unitAttr.mUnitCost;
-		int addVp = System.Convert.ToInt32(mExpressionBonusUnitDestroyed.Evaluate());
-		return addVp;
+		return System.Convert.ToInt32(mExpressionBonusUnitDestroyed.Evaluate());
 	}
 
 	/// <summary>
