@@ -80,11 +80,11 @@ public class CfgUnitDeployInfo
 
     public bool UnitCountUpdate(UNITS curUnit, int amount)
     {
-        int curUnitCount = (int)curUnit;
+        int unitIdx = (int)curUnit;
         // Total space of the change, e.g. 3 units of space 2 give 6; negative when removing.
         int unitSpace = amount * GlobalDataGame.Instance.UnitInfoGet( curUnit ).mSpaceCapacity;
         // True means the add was refused for capacity and nothing changed.
-        if ( SpaceCapacityUpdate(unitSpace, amount, ref mTotalUnits[curUnitCount])) 
+        if ( SpaceCapacityUpdate(unitSpace, amount, ref mTotalUnits[unitIdx])) 
         {
             return true;
         } 
@@ -92,7 +92,7 @@ public class CfgUnitDeployInfo
         // SpaceCapacityUpdate has already given back what a count clamped at zero did not remove.
         mSpaceCur += unitSpace;
 
-        if ( mOnUnitCountUpd != null) mOnUnitCountUpd( curUnit, mTotalUnits[curUnitCount] );
+        if ( mOnUnitCountUpd != null) mOnUnitCountUpd( curUnit, mTotalUnits[unitIdx] );
 
         return false;
     }
@@ -130,16 +130,16 @@ public class CfgUnitDeployInfo
 
     public bool StructureCountUpdate(STRUCTURES curStruct, int amount)
     {
-        int curStructSubbed = (int)curStruct;
+        int structIdx = (int)curStruct;
         int unitSpace = amount * GlobalDataGame.Instance.StructureInfoGet( curStruct ).mSpaceCapacity;
-        if (SpaceCapacityUpdate(unitSpace, amount, ref mTotalStructures[curStructSubbed])) 
+        if (SpaceCapacityUpdate(unitSpace, amount, ref mTotalStructures[structIdx])) 
         {
             return true;
         } 
         
         mSpaceCur += unitSpace;
 
-        if ( mOnStructureCountUpd != null) mOnStructureCountUpd( curStruct, mTotalStructures[curStructSubbed] );
+        if ( mOnStructureCountUpd != null) mOnStructureCountUpd( curStruct, mTotalStructures[structIdx] );
 
         return false;
     }
