@@ -37,20 +37,20 @@ public class CfgStructureInfoCollection
 	
 	public string JsonSerialize()
 	{
-		string strDeserial = string.Empty;
+		string json = string.Empty;
 		
 		try
 		{
 			JsonSerializerSettings settings = new JsonSerializerSettings();
 			settings.ObjectCreationHandling = ObjectCreationHandling.Replace;
-			strDeserial = JsonConvert.SerializeObject(this, Formatting.Indented, settings );
+			json = JsonConvert.SerializeObject(this, Formatting.Indented, settings );
 		}
 		catch (JsonSerializationException ex)
 		{
 			Debug.LogWarning(ex.Message);
 		}
 		
-		return strDeserial;
+		return json;
 	}
 
 	public static CfgStructureInfoCollection JsonDeserialize(string json)
