@@ -394,11 +394,11 @@ public sealed class GlobalDataGame : MonoBehaviour
         mPlayerInfoMy = playerInfo;
     }
 
-    public void MyVictoryPtsUpdate(int vpTpUpd)
+    public void MyVictoryPtsUpdate(int vpUpd)
     {
         // Clamped through the property, so the event carries the stored value, not the requested
         // sum.
-        victoryPts += vpTpUpd;
+        victoryPts += vpUpd;
         if(mOnVictoryPtsUpdate != null)
         {
             mOnVictoryPtsUpdate(mVictoryPts);
