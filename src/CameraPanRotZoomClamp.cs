@@ -110,11 +110,11 @@ public class CameraPanRotZoomClamp : MonoBehaviour
 		var r = new Ray(Vector3.up * 4000, Vector3.down);
 
 		RaycastHit hit;
-		float un = 0;
+		float groundY = 0;
 		if(Physics.Raycast(r, out hit, Mathf.Infinity, mLayerSurface))
-			un = hit.point.y;
+			groundY = hit.point.y;
 		
-		float difY = mTransform.position.y - un;
+		float difY = mTransform.position.y - groundY;
 		
 		float camRotEulX = mTransform.rotation.eulerAngles.x;
 		
