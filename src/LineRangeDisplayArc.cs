@@ -105,11 +105,11 @@ public class LineRangeDisplayArc : MonoBehaviour
 		Vector3[] projectedPoints = new Vector3[mArcSegment + mLineSegment * 2];
 
 		
-		Vector3 lineStep1;
-		Vector3 start1 = LineToArcStepGet(currentSearchDir, -mAng, out lineStep1);
+		Vector3 start1;
+		Vector3 lineStep1 = LineToArcStepGet(currentSearchDir, -mAng, out start1);
 		// The first edge runs from the center outward, taking steps 0..mLineSegment-1, so it ends
 		// one step short of the arc.
-		LineDirSetup(0, 0, projectedPoints, startRay, start1);
+		LineDirSetup(0, 0, projectedPoints, startRay, lineStep1);
 
 
 		Vector3 start2;
