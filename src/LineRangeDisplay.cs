@@ -175,7 +175,7 @@ public class LineRangeDisplay : MonoBehaviour
 
 		Vector3 currentSearchDir = new Vector3(0, 0, radius);
 		Vector3[] projectedPoints = new Vector3[numPoints];
-		Vector3 posOriginalIdx = mTransform.position;
+		Vector3 posOriginal = mTransform.position;
 		for (int i = 0; i < numPoints; ++i)
 		{
 			Quaternion ang = Quaternion.AngleAxis(currentAng, Vector3.up);
@@ -191,7 +191,7 @@ public class LineRangeDisplay : MonoBehaviour
 				// On a miss, the point stays flat at the object's own height instead of following
 				// the ground.
 				projectedPoints[i] = currentRayStart;
-				projectedPoints[i].y = posOriginalIdx.y;
+				projectedPoints[i].y = posOriginal.y;
 			}
 
 			currentAng += angIncrement;
