@@ -47,7 +47,7 @@ public class LineRangeDisplayFollow : LineRangeDisplay
 			mUpdateDraw = true;
 		} else if (mNewPts != null && mUpdateDraw)
 		{
-			Vector3 prevMidPt = mCurPts[0];
+			Vector3 prevFirstPt = mCurPts[0];
 			for (int i = 0; i < mCurPts.Length; ++i)
 			{
 				// The blend rate scales with speedMax / mDeltaPosUpdate: faster units catch up
@@ -55,7 +55,7 @@ public class LineRangeDisplayFollow : LineRangeDisplay
 				mCurPts[i] = Vector3.Lerp(mCurPts[i], mNewPts[i], Time.deltaTime * (mMovable.speedMax / mDeltaPosUpdate));
 			}
 			// Blending stops once point 0 moves less than about 0.03 units in a frame.
-			mUpdateDraw = (mCurPts[0] - prevMidPt).sqrMagnitude > 1e-3f;
+			mUpdateDraw = (mCurPts[0] - prevFirstPt).sqrMagnitude > 1e-3f;
 
 			// When the unit stops, the target snaps to its actual position, dropping the velocity
 			// lead.
