@@ -35,8 +35,8 @@ public class TransitionWipe : MonoBehaviour
 
 		// Shifting by -0.5, applying TRS, then shifting back makes rotation and scale pivot on UV
 		// centre (0.5, 0.5).
-		Matrix4x4 mMtx = offsetCenter * Matrix4x4.TRS(mTranslate,Quaternion.Euler(mRot),mScale) * inverseCenter;
+		Matrix4x4 mtx = offsetCenter * Matrix4x4.TRS(mTranslate,Quaternion.Euler(mRot),mScale) * inverseCenter;
 		
-		mMat.SetMatrix("mMtx",mMtx);
+		mMat.SetMatrix("mMtx",mtx);
 	}
 }
