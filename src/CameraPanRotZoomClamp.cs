@@ -309,8 +309,7 @@ public class CameraPanRotZoomClamp : MonoBehaviour
 		Vector3 lookAtPt = LookAtEval(target);
 		// Each call covers a fraction vel * smoothDeltaTime of the remaining gap. It reports
 		// arrival within sqrt(10), about 3.16 units.
-		Vector3 col = Vector3.Lerp(mTransform.position, lookAtPt, vel * Time.smoothDeltaTime);
-		mTransform.position = col;
+		mTransform.position = Vector3.Lerp(mTransform.position, lookAtPt, vel * Time.smoothDeltaTime);
 
 		float dist = (mTransform.position - lookAtPt).sqrMagnitude;
 		

@@ -21,9 +21,8 @@ public class SpriteEffectFlash : MonoBehaviour
 
   private void LateUpdate()
   {
-    AnimationCurve curve = this.mCurve;
     // Sampled before time advances, so the first frame shows the curve at 0.
-    this.mTransform.localScale = Vector3.one * curve.Evaluate(this.mVelocity * this.mElapsedTime);
+    this.mTransform.localScale = Vector3.one * this.mCurve.Evaluate(this.mVelocity * this.mElapsedTime);
     this.mElapsedTime += Time.deltaTime;
   }
 }

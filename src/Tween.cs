@@ -164,8 +164,7 @@ public class Tween {
 				curRatio = Mathf.Sin(4.0f*Mathf.PI*graphX) * Mathf.Log(-2*graphX+3);
 			} break;
 			case TYPE.CUBIC: {
-				float vv = graphX*graphX*graphX;
-				curRatio = vv;
+				curRatio = graphX*graphX*graphX;
 			} break;
 			case TYPE.QUADRATIC: {
 				curRatio = graphX*graphX;
