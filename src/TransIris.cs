@@ -18,7 +18,7 @@ public class TransIris : ITransition
 
 		// Layer 31 must stay distinct from the UI layer; the culling mask changes below depend on
 		// it.
-		mIris.gameObject.layer = 31;
+		mIris.gameObject.layer = SceneMgr.LAYER_ID;
 
 		// Must be removed in UnInit, or the event keeps a reference to the destroyed iris.
 		SceneMgr.Instance.mOnScrnResizeEvent += mIris.OnScrnUpdate;
@@ -29,7 +29,7 @@ public class TransIris : ITransition
 		mIrisObj.SetActive(true);
 
 		// to cancel off culling mask on main cam used for trans in tech screen
-		Camera.main.cullingMask &= ~(1 << 31); // make sure to distinguish this layer from UI layer
+		Camera.main.cullingMask &= ~(1 << SceneMgr.LAYER_ID); // make sure to distinguish this layer from UI layer
 	}
 
 	public void OnTransitionInUpdate(float curRatio)
@@ -47,7 +47,7 @@ public class TransIris : ITransition
 		mIrisObj.SetActive(true);
 
 		// to cancel off culling mask on main cam used for trans in tech screen
-		Camera.main.cullingMask &= ~(1 << 31); // make sure to distinguish this layer from UI layer
+		Camera.main.cullingMask &= ~(1 << SceneMgr.LAYER_ID); // make sure to distinguish this layer from UI layer
 	}
 
 	public void OnTransitionOutUpdate(float curRatio)
