@@ -78,7 +78,7 @@ public class NetworkMgrSfs : NetworkMgrOB2
         SfsInit();
         mSignInId = signInId;
 
-        mSfs.Connect("game-server.example", GameDefs.SERVER_PORT);
+        mSfs.Connect(GameDefs.SERVER_IP, GameDefs.SERVER_PORT);
         print("SIGN IN:" + mSignInId);
     }
 

@@ -260,7 +260,7 @@ public sealed class UnitMgrOffense : MonoBehaviour
 			if(curUnit == null) continue;
 			// Air units take the drawn points as they are; ground units get the path joined from
 			// their own position through the path finder.
-			bool isAirUnit = (curUnit.tag == "UNIT_AIR") == true ? true : false;
+			bool isAirUnit = curUnit.tag == "UNIT_AIR";
 			var controller = curUnit.GetComponent<UnitController>();
 
 			if(curUnit != mUnitSelected)
