@@ -1,7 +1,6 @@
 using UnityEngine;
 using NCalc;
 using Newtonsoft.Json;
-using JSONExpression = NCalc.Expression;
 
 
 // ======================================================
@@ -10,15 +9,15 @@ public class RewardExp
 	/// <summary>
 	/// Parsed NCalc formulas for the RP, VP and XP of one battle outcome.
 	/// </summary>
-	public JSONExpression mRp;
-	public JSONExpression mVp;
-	public JSONExpression mXp;
+	public Expression mRp;
+	public Expression mVp;
+	public Expression mXp;
 
 	public RewardExp(RewardExpression.Attr cfg)
 	{
-		mRp = new JSONExpression(cfg.mRp);
-		mVp = new JSONExpression(cfg.mVp);
-		mXp = new JSONExpression(cfg.mXp);
+		mRp = new Expression(cfg.mRp);
+		mVp = new Expression(cfg.mVp);
+		mXp = new Expression(cfg.mXp);
 	}
 }
 // ======================================================
@@ -56,7 +55,7 @@ public static class Rewards
 	private static RewardExp mExpressionAtkLost;
 	private static RewardExp mExpressionDefWon;
 	private static RewardExp mExpressionDefLost;
-	private static JSONExpression mExpressionBonusUnitDestroyed;
+	private static Expression mExpressionBonusUnitDestroyed;
 
 
 	/// <summary>
@@ -70,7 +69,7 @@ public static class Rewards
 		mExpressionAtkLost = new RewardExp(cfg.mAtkLost);
 		mExpressionDefWon = new RewardExp(cfg.mDefWon);
 		mExpressionDefLost = new RewardExp(cfg.mDefLost);
-		mExpressionBonusUnitDestroyed = new JSONExpression(cfg.mUnitDestroyedBonus);
+		mExpressionBonusUnitDestroyed = new Expression(cfg.mUnitDestroyedBonus);
 
 	}
 
@@ -120,7 +119,7 @@ public static class Rewards
 	/// Formulas may use atkRp, atkVp, defRp and defVp. RP values below 1 become 1 so formulas can
 	/// divide by them; for example, rep -5 is passed as 1. VP is passed unchanged.
 	/// </summary>
-	private static int ExpressionEval(JSONExpression ex, PlayerGameInfo attacker, PlayerGameInfo defender)
+	private static int ExpressionEval(Expression ex, PlayerGameInfo attacker, PlayerGameInfo defender)
 	{
 		int attackerRp = attacker.info.rep; if(attackerRp <= 0){attackerRp = 1;}
 		int defenderRp = defender.info.rep; if(defenderRp <= 0){defenderRp = 1;}
